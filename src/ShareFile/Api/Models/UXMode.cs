@@ -1,0 +1,19 @@
+namespace ShareFile.Api.Models
+{
+    #region using
+
+    using System.Runtime.InteropServices;
+
+    #endregion
+
+    /// <remarks/>
+    [ComVisible(true)]
+    public enum UXMode
+    {
+        /// <remarks/>
+        Classic,
+
+        /// <remarks/>
+        TabView,
+    }
+}
