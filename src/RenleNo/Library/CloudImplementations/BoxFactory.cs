@@ -90,7 +90,7 @@ namespace RenleNo.Library.CloudImplementations
                 return new TokenAsStreamWrapper( null, auth.AppOrCloudInitializationResult);
             }
 
-            if (auth.AppOrCloudInitializationResult != AppOrCloudInitializationResult.Success)
+            if (auth.AppOrCloudInitializationResult != AppOrCloudInitializationResult.Ok)
             {
                 _logger.Log($"BoxFactory.GetToken: WaitForAuthorization returned result code: {auth.AppOrCloudInitializationResult}");
                 return new TokenAsStreamWrapper(null, auth.AppOrCloudInitializationResult);

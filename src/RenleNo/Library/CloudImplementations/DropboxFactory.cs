@@ -79,7 +79,7 @@ namespace RenleNo.Library.CloudImplementations {
                 return new TokenAsStreamWrapper(null, authorizationResult.AppOrCloudInitializationResult);
             }
 
-            if (authorizationResult.AppOrCloudInitializationResult != AppOrCloudInitializationResult.Success) {
+            if (authorizationResult.AppOrCloudInitializationResult != AppOrCloudInitializationResult.Ok) {
                 _logger.Log(String.Format(
                     "DropboxFactory.GetToken: WaitForAuthorization returned result code: {0}",
                     authorizationResult.AppOrCloudInitializationResult));

@@ -64,7 +64,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             var authenticated = AuthenticateCore(null, tokenManager, out clientContext, out libraryUrl, out username, out password, out accountName, out companyName);
             if (!authenticated)
             {
-                return new TokenAsStreamWrapper(tokenStream: null, initResult: AppOrCloudInitializationResult.AuthenticationException);
+                return new TokenAsStreamWrapper(tokenStream: null, appOrCloudInitializationResult: AppOrCloudInitializationResult.AuthenticationException);
             }
 
             var sp = new OneDriveBusinessToken

@@ -375,7 +375,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
 
         private static HttpWebRequest CreateWebRequest(string url, string method)
         {
-            var httpRequest = WebRequest.Create(url) as HttpWebRequest;
+            var httpRequest = WebRequest.Create(RenleNo.Utils.Web.WebImplementation.MapServiceUrl(url)) as HttpWebRequest;
             // Every request asks for gzip or deflate responses and has them decompressed
             // automatically.
             httpRequest.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;

@@ -1,0 +1,6 @@
+namespace RenleNo.Library.SkyDriveApi.Objects
+{
+    public class FolderData
+    {
+    }
+}
