@@ -77,7 +77,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
                 var responseString = string.Empty;
                 var httpRquest = CreateWebRequest(url, "DELETE");
 
-                var response = (HttpWebResponse) httpRquest.GetResponse();
+                httpRquest.GetResponse().Close();
                 result = AppOrCloudInitializationResult.Ok;
             }
             catch (WebException ex)
@@ -135,12 +135,12 @@ namespace RenleNo.Library.SkyDriveApi.Utils
                     requestStream.Write(requestBytes, 0, requestBytes.Length);
                 }
 
-                var response = (HttpWebResponse) httpRequest.GetResponse();
-
-                // The reader and response are not disposed here, so the connection is freed only
-                // when they are collected.
-                var stream = new StreamReader(response.GetResponseStream());
-                responseString = stream.ReadToEnd();
+                // Disposing the response frees its connection for the next request.
+                using (var response = (HttpWebResponse) httpRequest.GetResponse())
+                using (var stream = new StreamReader(response.GetResponseStream()))
+                {
+                    responseString = stream.ReadToEnd();
+                }
 
                 var stronglyTypedResult = JsonConvert.DeserializeObject<T>(responseString);
                 result = AppOrCloudInitializationResult.Ok;
