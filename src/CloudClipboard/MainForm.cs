@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using CloudClipboard.Infrastructure;
@@ -237,8 +236,9 @@ namespace CloudClipboard
             {
                 text = Clipboard.ContainsText() ? Clipboard.GetText() : null;
             }
-            catch (ExternalException ex)
+            catch (Exception ex)
             {
+                // Another program's clipboard may hold what Mono can't read.
                 LogManager.Logger.Log("MainForm: the clipboard could not be read: {0}", ex.Message);
             }
 
