@@ -11,8 +11,8 @@ namespace CloudClipboard
 {
     /// <summary>
     /// The sign-in window: a browser on the service's sign-in page. Each address it is about to
-    /// load goes to the response catcher first, and once the catcher has the answer the window
-    /// closes with it; closed by the user, it answers nothing.
+    /// load, the first one too, goes to the response catcher first, and once the catcher has the
+    /// answer the window closes with it; closed by the user, it answers nothing.
     /// </summary>
     public class SignInForm : Form, IWebBrowserAuthenticator, ISkyDriveAuthentificator
     {
@@ -29,6 +29,12 @@ namespace CloudClipboard
 
         public string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher reponseCatcher, Size initialBrowserWindowSize)
         {
+            // The first address may already carry the answer, as Dropbox's does.
+            if (reponseCatcher.CheckAuthorized(url))
+            {
+                return reponseCatcher.ResponseCode;
+            }
+
             string response = null;
             ThreadManager.Instance.InvokeUI(() =>
             {
