@@ -10,11 +10,11 @@ namespace RenleNo.Library
     /// </summary>
     public class CloudHelper
     {
-        private readonly Cloud _cloud;
-
+        /// <summary>
+        /// The checks need nothing of the cloud whose listings they filter.
+        /// </summary>
         public CloudHelper(Cloud cloud)
         {
-            _cloud = cloud;
         }
 
         public bool CheckDirectoryIsSubpathAtLeastOnePathIfPathsNotNull(CloudDirectoryEntry directory, IEnumerable<string> paths)

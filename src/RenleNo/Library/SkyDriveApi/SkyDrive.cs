@@ -217,7 +217,8 @@ namespace RenleNo.Library.SkyDriveApi
         private OneDriveFolderEntryInfo FindChildFolder(OneDriveFolderEntryInfo parent, string name, out AppOrCloudInitializationResult result)
         {
             var metadata = GetFolderEntryMetadata(parent.Id, name, out result);
-            return metadata != null && metadata.id.Contains("folder") ? CreateFolderEntryFromMetadata(metadata, parent) : null;
+            var entry = metadata == null ? null : CreateFolderEntryFromMetadata(metadata, parent);
+            return entry != null && IsFolder(entry) ? entry : null;
         }
 
         private List<OneDriveFolderEntryInfo> ListAllCore(OneDriveFolderEntryInfo folder, IEnumerable<string> filterOnlyPaths, out AppOrCloudInitializationResult result)
