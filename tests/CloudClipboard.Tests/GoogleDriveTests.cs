@@ -1,8 +1,10 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
 using RenleNo.BLTypes;
 using RenleNo.Library;
+using RenleNo.Library.CloudImplementations;
 using RenleNo.Utils;
 using RenleNo.Utils.General;
 using Xunit;
@@ -52,6 +54,47 @@ namespace CloudClipboard.Tests
                 Assert.Equal(CloudType.None, ConfigManager.Instance.CurrentConfig.CloudType);
                 Assert.False(File.Exists(Path.Combine(appData, "GoogleDrive.token")));
                 Assert.Null(nextStart.Reconnect(out result));
+            }
+        }
+
+        [Fact]
+        public void ARefusedAccessTokenIsRenewedWithoutWritingTheTokensToTheLog()
+        {
+            using (new StandInServer())
+            {
+                var appData = TestEnvironment.UseNewAppData();
+                AppOrCloudInitializationResult result;
+                new CloudManager { WebBrowserAuthenticator = new BrowserStandIn() }.Connect(CloudType.GoogleDrive, out result);
+                var tokenFile = Path.Combine(appData, "GoogleDrive.token");
+                var token = JsonConvert.DeserializeObject<TokenBase>(Encoding.UTF8.GetString(Encryptor.DecryptFromFile(tokenFile, TestEnvironment.TokenSerial)));
+                foreach (var file in new[] { tokenFile, tokenFile + ".bak" })
+                {
+                    Encryptor.EncryptToFile(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new TokenBase { AccessToken = "refused", RefreshToken = token.RefreshToken })), TestEnvironment.TokenSerial, file);
+                }
+
+                var browser = new CountingBrowser();
+                Assert.NotNull(new CloudManager { WebBrowserAuthenticator = browser }.Reconnect(out result).CloudSpaceInfo);
+                Assert.Equal(0, browser.Calls);
+                var logTarget = (NLog.Targets.FileTarget)NLog.LogManager.Configuration.FindTargetByName("file");
+                var log = File.ReadAllText(logTarget.FileName.Render(NLog.LogEventInfo.CreateNullEvent()));
+                Assert.Contains("GoogleFactory.RefreshToken", log);
+                Assert.DoesNotContain(token.RefreshToken, log);
+            }
+        }
+
+        [Fact]
+        public void ListingAllFilesGivesEachFileOnceUnderItsFolder()
+        {
+            using (new StandInServer())
+            {
+                TestEnvironment.UseNewAppData();
+                AppOrCloudInitializationResult result;
+                var cloud = (GoogleCloud)new CloudManager { WebBrowserAuthenticator = new BrowserStandIn() }.Connect(CloudType.GoogleDrive, out result);
+                Assert.True(new ClipboardManager().Send(cloud, "listed once", out result));
+
+                var file = cloud.ListAllFiles(out result).Values.Single();
+                Assert.Equal(AppOrCloudInitializationResult.Ok, result);
+                Assert.Same(file, file.Parent.Children.Single());
             }
         }
 

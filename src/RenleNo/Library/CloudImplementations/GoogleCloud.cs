@@ -225,6 +225,7 @@ namespace RenleNo.Library.CloudImplementations
             }
             catch (Exception) // if something goes wrong, remove the metadata from cloud
             {
+                uploadSucceeded = false;
                 if (existingParentEntry == null)
                 {
                     AppOrCloudInitializationResult deleteEntryResult;
@@ -621,10 +622,9 @@ namespace RenleNo.Library.CloudImplementations
                     }
                 }
 
-                // Because preventAddEntryToParentChildren is false, the conversion already appends
-                // to parentEntry.Children when the id is not there yet. The append below can then
-                // add the same entry a second time.
-                newEntry = ConvertGoogleDriveFileToCloudFileSystemEntry(file, parentEntry, preventAddEntryToParentChildren: false);
+                // The conversion does not append to parentEntry.Children; the append below does,
+                // once.
+                newEntry = ConvertGoogleDriveFileToCloudFileSystemEntry(file, parentEntry, preventAddEntryToParentChildren: true);
                 entriesMap[fileId] = newEntry;
 
                 // Optimization for embedding the child to its parent child table immediatelly
@@ -697,6 +697,7 @@ namespace RenleNo.Library.CloudImplementations
         {
             try
             {
+                result = AppOrCloudInitializationResult.Ok;
                 var tempChanges = new Dictionary<string, GoogleDriveChangeDTO>();
                 HashSet<GoogleDriveChangeDTO> tempChangesHashSet = new HashSet<GoogleDriveChangeDTO>();
 
@@ -722,7 +723,7 @@ namespace RenleNo.Library.CloudImplementations
 
                         // The break sits after the cursor check, so a failed page leaves result at
                         // its failure code. Execution still goes on to apply what was collected,
-                        // and the method returns Ok.
+                        // and the method returns that failure code.
                         if (result != AppOrCloudInitializationResult.Ok)
                         {
                             break;
@@ -763,6 +764,7 @@ namespace RenleNo.Library.CloudImplementations
                                 if (existingEntry is CloudDirectoryEntry) // remove the whole cache branch if it's a directory.
                                 {
                                     CloudDirectoryEntry dirEntry = (CloudDirectoryEntry)existingEntry;
+                                    var dirEntriesLeft = new Queue<CloudDirectoryEntry>();
                                     bool moreChildrenKeysToRemove = true;
                                     while (moreChildrenKeysToRemove)
                                     {
@@ -773,9 +775,14 @@ namespace RenleNo.Library.CloudImplementations
                                             this._cloudEntriesCache.Remove(child.Id);
                                             if (child is CloudDirectoryEntry)
                                             {
-                                                dirEntry = (CloudDirectoryEntry)(child as CloudDirectoryEntry);
-                                                moreChildrenKeysToRemove = true;
+                                                dirEntriesLeft.Enqueue((CloudDirectoryEntry)(child as CloudDirectoryEntry));
                                             }
+                                        }
+
+                                        if (dirEntriesLeft.Count > 0)
+                                        {
+                                            dirEntry = dirEntriesLeft.Dequeue();
+                                            moreChildrenKeysToRemove = true;
                                         }
                                     }
                                 }
@@ -821,7 +828,7 @@ namespace RenleNo.Library.CloudImplementations
                                 // Convert the received CloudDirectoryEntry to the expected type (CloudFileSystemEntry).
                                 parentEntry = ConvertGoogleDriveFileToCloudFileSystemEntry(changedFile,
                                     parentFolderEntry,
-                                    preventAddEntryToParentChildren: false);
+                                    preventAddEntryToParentChildren: true);
                                 _cloudEntriesCache[changedFileId] = parentEntry;
 
                                 if (parentFolderEntry != null && parentFolderEntry.Children != null)
@@ -870,7 +877,6 @@ namespace RenleNo.Library.CloudImplementations
                     }
                 }
 
-                result = AppOrCloudInitializationResult.Ok;
                 return this._changes;
             }
             catch (Exception ex)
@@ -1111,9 +1117,8 @@ namespace RenleNo.Library.CloudImplementations
             string parentId = string.IsNullOrEmpty(parent.Id) ? RootFolderId : parent.Id;
             bool requestIsForRootFolderCreation = parentId == RootFolderId;
 
-            // The JSON is built by concatenation, so name and parentId go in without escaping. A
-            // quote or backslash in them changes the request body.
-            var data = "{\r\n\"title\": \"" + name + "\",\r\n\"parents\": [{\"id\":\"" + parentId + "\"}],\r\n\"mimeType\": \"application/vnd.google-apps.folder\"}";
+            // The JSON is built by concatenation; name and parentId go in as escaped JSON strings.
+            var data = "{\r\n\"title\": " + JsonConvert.ToString(name) + ",\r\n\"parents\": [{\"id\":" + JsonConvert.ToString(parentId) + "}],\r\n\"mimeType\": \"application/vnd.google-apps.folder\"}";
 
             string response = WebPostString(data, out result);
             if (response == null) {
@@ -1596,9 +1601,11 @@ namespace RenleNo.Library.CloudImplementations
             if (fileFoundResult != null)
             {
                 DeleteChildCore(fileFoundResult.Parent.Id, fileFoundResult.Id, out result);
+                return;
             }
 
-            result = AppOrCloudInitializationResult.Ok;
+            // Nothing found: Ok when the path does not exist, else the lookup's failure.
+            result = internalGetResult;
         }
 
         /// <summary>

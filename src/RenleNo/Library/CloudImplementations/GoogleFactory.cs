@@ -161,9 +161,8 @@ namespace RenleNo.Library.CloudImplementations
         }
 
         _logger.Log(string.Format(
-          "GoogleFactory.RefreshToken: started for {0} / {1}...",
-          token != null ? token.AccessToken : "n/a",
-          token != null ? token.RefreshToken : "n/a"));
+          "GoogleFactory.RefreshToken: started for token {0}...",
+          token != null ? "(present)" : "n/a"));
 
         // Expects a non-null token: token.RefreshToken is read here without the null check used by
         // the log line above.
