@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Threading;
 using RenleNo.BLTypes;
 using RenleNo.Library;
 using RenleNo.Library.SkyDrive.Objects;
@@ -46,6 +49,27 @@ namespace CloudClipboard.Tests
                 var renewed = LoadToken(tokenFile);
                 Assert.NotEqual("refused", renewed.access_token);
                 Assert.Equal(saved.refresh_token, renewed.refresh_token);
+            }
+        }
+
+        [Fact]
+        public void AFileWithoutAnExtensionIsUploadedWithItsDateFoundAndDeleted()
+        {
+            using (new StandInServer())
+            {
+                TestEnvironment.UseNewAppData();
+                AppOrCloudInitializationResult result;
+                var cloud = new CloudManager { SkyDriveAuthentificator = new BrowserStandIn() }.Connect(CloudType.OneDrive, out result);
+                var modified = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Local);
+
+                Assert.True(cloud.UploadFile("/notes/todo", new MemoryStream(new byte[] { 1, 2 }), modified, CancellationToken.None, out result));
+                Assert.Equal(modified, cloud.GetFileSystemEntry("/notes/todo", out result).Modified.Value);
+                cloud.DeleteFileSystemEntry("/notes/todo", out result);
+                Assert.Equal(AppOrCloudInitializationResult.Ok, result);
+                Assert.Null(cloud.GetFileSystemEntry("/notes/todo", out result));
+
+                // A folder that does not exist lists as nothing.
+                Assert.Null(cloud.GetFileSystemEntries("/missing", CloudSearchOption.TopDirectoryOnly, out result));
             }
         }
 

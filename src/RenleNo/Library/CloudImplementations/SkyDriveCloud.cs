@@ -106,10 +106,14 @@ namespace RenleNo.Library.CloudImplementations
             var pathRooted = GetRootedPath(path);
 
             OneDriveFolderEntryInfo folderEntry = client.Folders.FirstOrDefault(f => f.FullName.Equals(pathRooted));
-            // Creates the folder only when absent; the Ok assignment below overwrites whatever
-            // CreateFolder reported.
+            // Creates the folder only when absent; when that fails, null is returned with
+            // CreateFolder's result.
             if (folderEntry == null)
+            {
                 folderEntry = client.CreateFolder(pathRooted, out result);
+                if (folderEntry == null)
+                    return null;
+            }
 
             result = AppOrCloudInitializationResult.Ok;
 
@@ -147,13 +151,16 @@ namespace RenleNo.Library.CloudImplementations
 
             bool uploadResult = client.UploadFile(folderId, path, modifiedDate, file, out result);
             // The modified date is sent with the upload and then applied again by id, which needs
-            // a metadata lookup after the upload; that lookup's result replaces the upload result.
-            if (modifiedDate.HasValue)
+            // a metadata lookup after the upload; when the lookup or the update fails, the upload
+            // reports that failure.
+            if (uploadResult && modifiedDate.HasValue)
             {
                 var fileEntry = GetFileSystemEntryInternal(path, out result);
+                if (fileEntry == null)
+                    return false;
                 var id = fileEntry.Id;
 
-                client.UpdateFileModifiedDate(id, modifiedDate, out result);
+                uploadResult = client.UpdateFileModifiedDate(id, modifiedDate, out result);
             }
 
             return uploadResult;
@@ -205,14 +212,10 @@ namespace RenleNo.Library.CloudImplementations
         public CloudFileSystemEntry GetFileSystemEntryInternal(string path, out AppOrCloudInitializationResult result)
         {
             var fileName = Path.GetFileName(path);
-            var ext = Path.GetExtension(path);
 
-            // A path without an extension is taken as a folder path itself; otherwise the file
-            // name is removed to get its folder. Replace removes every occurrence of the name, not
-            // just the last.
-            var remoteDirPathCloudRooted = string.IsNullOrEmpty(ext) ? 
-                path : 
-                path.Replace(fileName, string.Empty).TrimEnd('/');
+            // The last part of the path is the name looked up, with or without an extension; the
+            // path before it is its folder.
+            var remoteDirPathCloudRooted = path.Substring(0, path.Length - fileName.Length).TrimEnd('/');
 
             var folderFound = client.Folders.Where(f => f.FullName.Equals(remoteDirPathCloudRooted)).FirstOrDefault();
 
@@ -266,8 +269,9 @@ namespace RenleNo.Library.CloudImplementations
             else
             {
                 var folders = client.GetFolder(path, out result);
-                // The result is checked only after conversion, so a null folder throws
-                // ArgumentNullException instead of returning null.
+                // A folder that is missing, or whose lookup failed, gives null with that result.
+                if (folders == null)
+                    return null;
                 rootEntry = (CloudDirectoryEntry)ConvertFolderEntryToCloudEntry(folders);
 
                 if (result != AppOrCloudInitializationResult.Ok)
@@ -413,9 +417,9 @@ namespace RenleNo.Library.CloudImplementations
         {
             var pathRooted = GetRootedPath(path);
             // A path is looked up as a file first, then as a folder; when neither exists, nothing
-            // is deleted.
+            // is deleted. A failed file lookup keeps its result.
             var fs = GetFileSystemEntryInternal(pathRooted, out result);
-            if (fs == null)
+            if (fs == null && result == AppOrCloudInitializationResult.Ok)
                 fs = GetFolder(pathRooted, out result);
 
             if (fs == null)

@@ -304,8 +304,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
         }
 
         /// <summary>
-        /// Returns null unless the response is JSON with a non-empty body; a JSON parse error
-        /// inside here ends up in the caller's JsonException branch.
+        /// Returns null unless the response is JSON with a non-empty body that parses.
         /// </summary>
         private static OneDriveErrorDTO RetrieveOneDriveErrorFromResponse(System.Net.WebResponse response)
         {
@@ -315,8 +314,15 @@ namespace RenleNo.Library.SkyDriveApi.Utils
                 var responseBody = sr.ReadToEnd();
                 if (!string.IsNullOrEmpty(responseBody))
                 {
-                    var errorWrapper = JsonConvert.DeserializeObject<OneDriveErrorWrapperDTO>(responseBody);
-                    return errorWrapper.Error;
+                    try
+                    {
+                        var errorWrapper = JsonConvert.DeserializeObject<OneDriveErrorWrapperDTO>(responseBody);
+                        return errorWrapper.Error;
+                    }
+                    catch (JsonException)
+                    {
+                        return null;
+                    }
                 }
             }
 
@@ -341,7 +347,11 @@ namespace RenleNo.Library.SkyDriveApi.Utils
                 }
 
                 var memoryStream = new MemoryStream();
-                resposne.GetResponseStream().CopyTo(memoryStream);
+                // Closing the response stream frees the connection for the next request.
+                using (var stream = resposne.GetResponseStream())
+                {
+                    stream.CopyTo(memoryStream);
+                }
 
                 result = AppOrCloudInitializationResult.Ok;
 
@@ -400,8 +410,8 @@ namespace RenleNo.Library.SkyDriveApi.Utils
                     return null;
                 }
 
-                // On a failure after this point the temp file and its handle are left behind and
-                // null is returned.
+                // On a failure after this point the temp file is closed and deleted and null is
+                // returned.
                 var tempFileName = Path.GetTempFileName();
 
                 var fs = File.Create(tempFileName);
@@ -409,7 +419,15 @@ namespace RenleNo.Library.SkyDriveApi.Utils
 
                 using (var stream = resposne.GetResponseStream())
                 {
-                    stream.CopyTo(wrapper);
+                    try
+                    {
+                        stream.CopyTo(wrapper);
+                    }
+                    catch
+                    {
+                        wrapper.Dispose();
+                        throw;
+                    }
                     wrapper.Seek(0, SeekOrigin.Begin);
                 }
 
