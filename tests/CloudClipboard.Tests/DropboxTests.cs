@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using RenleNo.BLTypes;
 using RenleNo.Library;
 using RenleNo.Utils;
@@ -28,6 +29,20 @@ namespace CloudClipboard.Tests
 
             Assert.Null(cloud.GetFileSystemEntry(ClipboardManager.ClipboardFilePath, out result));
             Assert.Equal(AppOrCloudInitializationResult.Ok, result);
+        }
+
+        [Fact]
+        public void ADeleteAfterTheAccountRevokedTheAccessReportsTheFailure()
+        {
+            var account = TestEnvironment.NewTempFolder();
+            Environment.SetEnvironmentVariable("CLOUDCLIPBOARD_DROPBOX_FOLDER", account);
+            TestEnvironment.UseNewAppData();
+            AppOrCloudInitializationResult result;
+            var cloud = new CloudManager { WebBrowserAuthenticator = new BrowserStandIn() }.Connect(CloudType.Dropbox, out result);
+            File.Delete(Path.Combine(account, "tokens"));
+
+            cloud.DeleteFileSystemEntry(ClipboardManager.ClipboardFilePath, out result);
+            Assert.Equal(AppOrCloudInitializationResult.AuthenticationException, result);
         }
     }
 }

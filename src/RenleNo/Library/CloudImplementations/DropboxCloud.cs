@@ -750,11 +750,11 @@ namespace RenleNo.Library.CloudImplementations
 
 			try
 			{
-				// Any lookup failure reported by the core lookup is overwritten below, since only
-				// a thrown library exception changes the result.
+				// A lookup failure reported by the core lookup is returned as it is; a thrown
+				// library exception, or a delete the library refuses, also changes the result.
 				var fileEntry = GetCloudFileSystemEntryCore(rootedPath, out result);
-				storage.DeleteFileSystemEntry(fileEntry);
-				result = AppOrCloudInitializationResult.Ok;
+				if (fileEntry == null) { return; }
+				result = storage.DeleteFileSystemEntry(fileEntry) ? AppOrCloudInitializationResult.Ok : AppOrCloudInitializationResult.CouldnotConnectWeb;
 			}
 			catch (SharpBoxException sbxex)
 			{
