@@ -123,7 +123,7 @@ namespace RenleNo.Library
         {
             return sys.GetFolders(path)
                 .Where(it => ShouldInclude(it.Attributes))
-                .Where(it => string.CompareOrdinal(it.FullName.Substring(3), "BIN") != 0)
+                .Where(it => string.Compare(IOPath.GetFileName(it.FullName), "BIN", true) != 0)
                 .ToList();
         }
 

@@ -197,8 +197,8 @@ namespace RenleNo.Library.CloudImplementations
       {
         var localPath = urlToLocalPath(url);
         // The caller owns the returned stream and must dispose it. On error the result is IOError
-        // and null is returned.
-        fileStream = File.Open(localPath, FileMode.Open);
+        // and null is returned. The file is only read, and others may read it meanwhile.
+        fileStream = File.Open(localPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
         result = AppOrCloudInitializationResult.Ok;
       }
@@ -220,9 +220,19 @@ namespace RenleNo.Library.CloudImplementations
     public CloudFileSystemEntry
       GetFileSystemEntry(string url, out AppOrCloudInitializationResult result)
     {
-      // Does not catch errors: reading info.Length on a missing file or a folder throws.
+      // A folder gives a directory entry, and a path that does not exist gives null.
       var localPath = urlToLocalPath(url);
       FileInfo info = new FileInfo(localPath);
+      if (Directory.Exists(localPath))
+      {
+        result = AppOrCloudInitializationResult.Ok;
+        return new CloudDirectory("-1", url, -1, Directory.GetLastWriteTimeUtc(localPath), null);
+      }
+      if (!info.Exists)
+      {
+        result = AppOrCloudInitializationResult.Ok;
+        return null;
+      }
       var cloudFile = new CloudFile(
         "-1",
         url,
@@ -332,13 +342,13 @@ namespace RenleNo.Library.CloudImplementations
     /// <param name="path">The path.</param>
     public void DeleteFileSystemEntry(string path, out AppOrCloudInitializationResult result)
     {
-      // The entry lookup runs outside the try, so an exception it throws goes to the caller
-      // instead of becoming IOError.
+      // The entry lookup runs outside the try; it throws no exception for a folder or a missing
+      // path.
       var entry = GetFileSystemEntry(path, out result);
       try
       {
         var localPath = urlToLocalPath(path);
-        if (entry is CloudFile)
+        if (!(entry is CloudDirectoryEntry))
         {
           File.Delete(localPath);
         }
