@@ -354,7 +354,7 @@ namespace Microsoft.SharePoint.Client
 
     public class CamlQuery
     {
-        public static CamlQuery CreateAllItemsQuery(int rowLimit) { return new CamlQuery(); }
+        public static CamlQuery CreateAllItemsQuery() { return new CamlQuery(); }
     }
 }
 

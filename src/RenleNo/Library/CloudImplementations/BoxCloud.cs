@@ -146,8 +146,8 @@ namespace RenleNo.Library.CloudImplementations
             {
                 var attrData = new
                 {
-                    Name = name,
-                    Parent = new {Id = folder.Id},
+                    name = name,
+                    parent = new {id = folder.Id},
                     content_modified_at = modifiedDate,
                 };
                 var attrJson = JsonConvert.SerializeObject(attrData);
@@ -239,6 +239,9 @@ namespace RenleNo.Library.CloudImplementations
 
                 BoxFolderItemsResponseDTO res = responseParser.ParseFolderItemsResponse(response);
                 var returnedEntriesCount = res.Entries.Length;
+                // An empty page ends the paging, even when total_count promised more.
+                if (returnedEntriesCount == 0)
+                    break;
                 if (!totalCount.HasValue)
                 {
                     totalCount = res.TotalCount;
@@ -413,6 +416,9 @@ namespace RenleNo.Library.CloudImplementations
 
                 BoxFolderItemsResponseDTO res = responseParser.ParseFolderItemsResponse(response);
                 var returnedEntriesCount = res.Entries.Length;
+                // An empty page ends the paging, even when total_count promised more.
+                if (returnedEntriesCount == 0)
+                    break;
                 if (!totalCount.HasValue)
                 {
                     totalCount = res.TotalCount;
@@ -495,6 +501,14 @@ namespace RenleNo.Library.CloudImplementations
                     result = AppOrCloudInitializationResult.InternalError;
                     return null;
                 }
+                // The folder response carries only the first page of its items; a folder with
+                // more is listed in full.
+                if (obj.item_collection.total_count > children.Count())
+                {
+                    children = GetFolderItemsById(folder.Id, folder, out result);
+                    if (children == null)
+                        return null;
+                }
                 folder.Children = children;
                 result = AppOrCloudInitializationResult.Ok;
                 return folder;
@@ -545,7 +559,7 @@ namespace RenleNo.Library.CloudImplementations
                 return null;
             }
 
-            string data = $"{{\"name\":\"{name}\", \"parent\": {{\"id\": \"{parent.Id}\"}}}}";
+            string data = $"{{\"name\":{JsonConvert.ToString(name)}, \"parent\": {{\"id\": \"{parent.Id}\"}}}}";
             var response = WebPostString(data, out result);
             if (response == null)
                 return null;
@@ -823,6 +837,7 @@ namespace RenleNo.Library.CloudImplementations
         public void DeleteFileSystemEntry(string path, out AppOrCloudInitializationResult result)
         {
             result = AppOrCloudInitializationResult.Ok;
+            path = FixRoot(path);
             // A failed file lookup falls back to a folder lookup on the same path. Nothing found
             // at all returns with no request made.
             var entry = InternalGetFileSystemEntry(path, out result);
@@ -834,14 +849,13 @@ namespace RenleNo.Library.CloudImplementations
             {
                 return;
             }
-            var isFile = entry is CloudFile;
+            var isFile = !(entry is CloudDirectoryEntry);
             // Box uses different endpoints for files and folders, so the endpoint is chosen from
             // the runtime type of the entry.
             var type = isFile ? "files" : "folders";
             string url = API_URL + $"/{type}/{entry.Id}";
 
             WebDelete(url, out result);
-            result = AppOrCloudInitializationResult.Ok;
         }
 
         #endregion

@@ -26,7 +26,7 @@ namespace RenleNo.Library.CloudImplementations
         {
             long id = long.Parse(item.Id);
             string name = (id == 0) ? "" : item.Name;
-            int? cloudFileSize = item.Size;
+            long? cloudFileSize = item.Size;
             // A missing size becomes -1, meaning unknown; zero stays a real size.
             long cloudDirSize = cloudFileSize.HasValue ? cloudFileSize.GetValueOrDefault() : (-1);
             DateTime? tmpDateNullable = item.ContentModifiedAt;

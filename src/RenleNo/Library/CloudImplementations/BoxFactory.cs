@@ -44,6 +44,11 @@ namespace RenleNo.Library.CloudImplementations
         /// <see cref="OAuth"/>
         /// </summary>
         private readonly OAuth oAuth;
+
+        /// <summary>
+        /// Shows the sign-in page and hands back the code from the callback URL.
+        /// </summary>
+        private readonly IWebBrowserAuthenticator _webBrowserAuthenticator;
         #endregion
 
         /// <summary>
@@ -58,10 +63,11 @@ namespace RenleNo.Library.CloudImplementations
         /// </summary>
         /// <param name="web"><see cref="web"/></param>
         /// <param name="oAuth"><see cref="oAuth"/></param>
-        public BoxFactory(Web web, OAuth oAuth, ILog logger)
+        public BoxFactory(Web web, OAuth oAuth, IWebBrowserAuthenticator webBrowserAuthenticator, ILog logger)
         {
             this.web = web;
             this.oAuth = oAuth;
+            _webBrowserAuthenticator = webBrowserAuthenticator;
             this._logger = logger;
         }
         #endregion
@@ -76,11 +82,14 @@ namespace RenleNo.Library.CloudImplementations
             // A new GUID is sent as the OAuth state on every sign-in attempt.
             var key = Guid.NewGuid();
             string state = key.ToString();  
-            oAuth.Authorize(AUTH_URL, tokenManager.TokenSettings.CallbackUrl, state, null); // callbackForm not used in both places
+            var url = oAuth.Authorize(AUTH_URL, tokenManager.TokenSettings.CallbackUrl, state, null); // callbackForm not used in both places
 
             _logger.Log($"BoxFactory.GetToken: call Authorize completed, calling WaitForAuthorization...");
 
-            AuthorizationResult auth = new AuthorizationResult("");
+            // The sign-in page answers on the callback URL with a code or an error, in the same
+            // form as the Google sign-in; a window closed by the user gives no response.
+            var response = _webBrowserAuthenticator.Authorize(url, new GoogleDrive.GoogleDriveAuthResponseCatcher(), new System.Drawing.Size(700, 533));
+            AuthorizationResult auth = new AuthorizationResult(response);
 
             // Cancellation is logged apart from other failures. Both paths return no stream, only
             // the result code.

@@ -20,10 +20,10 @@ namespace RenleNo.Library.CloudImplementations.Box
         public string Name { get; set; }
         public string Description { get; set; }
         /// <summary>
-        /// Nullable so an absent size stays null instead of becoming zero; a size above
-        /// int.MaxValue fails to deserialize.
+        /// Nullable so an absent size stays null instead of becoming zero; 64 bits, as files may
+        /// be larger than 2 GB.
         /// </summary>
-        public int? Size { get; set; }
+        public long? Size { get; set; }
 
         [JsonProperty(PropertyName = "created_at")]
         public DateTime? CreatedAt { get; set; }

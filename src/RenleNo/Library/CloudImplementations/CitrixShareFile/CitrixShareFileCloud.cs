@@ -243,6 +243,9 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                     currentFoundItem = (Folder)item;
                     break;
                 }
+                // Not even the home folder was found, so there is nothing to create folders in.
+                if (currentStepLookUpPath == "/")
+                    throw new DirectoryNotFoundException(pathRooted);
                 var folderName = currentStepLookUpPath.Substring(currentStepLookUpPath.LastIndexOf('/') + 1);
                 dirsTillTopOTCreation.Push(folderName);
                 currentStepLookUpPath = currentStepLookUpPath.Substring(0, currentStepLookUpPath.LastIndexOf('/'));
@@ -367,8 +370,16 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 var tempFile = new TempFileStreamWrapper();
 
                 // A retry after refresh writes into the same temp stream, possibly after partial
-                // data.
-                ExecuteActionApiTokenExpirationSafe(() => dl.DownloadTo(tempFile));
+                // data. A failed download closes and deletes the temp file.
+                try
+                {
+                    ExecuteActionApiTokenExpirationSafe(() => dl.DownloadTo(tempFile));
+                }
+                catch
+                {
+                    tempFile.Dispose();
+                    throw;
+                }
                 UpdateCloudSpaceInfo();
                 return tempFile;
             }

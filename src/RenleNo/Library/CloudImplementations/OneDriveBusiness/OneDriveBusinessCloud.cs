@@ -358,7 +358,8 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             }
 
             _documentsListSP = listSP;
-            CamlQuery query = CamlQuery.CreateAllItemsQuery(100);
+            // All items, not a first page, so the folder is found however many items come first.
+            CamlQuery query = CamlQuery.CreateAllItemsQuery();
             ListItemCollection items = listSP.GetItems(query);
             context.Load(items);
             context.ExecuteQuery();
@@ -426,8 +427,12 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             {
                 UpdateCloudSpaceInfo();
                 var folderSP = GetFolderForPathSP(_clientContext, path);
-                CloudDirectory folder = ConvertSPFolderToCloudDirectory(folderSP, null);
                 result = RenleNo.Utils.AppOrCloudInitializationResult.Ok;
+                if (folderSP == null)
+                {
+                    return null;
+                }
+                CloudDirectory folder = ConvertSPFolderToCloudDirectory(folderSP, null);
                 return folder;
             }
             catch (Exception ex)
@@ -504,7 +509,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
         private string GetServerRelativeUrlForPath(string path)
         {
             string currPath = GetAppFolderRelativePath(path);
-            string microsoftAccount = string.Format("/personal/{0}_{1}_onmicrosoft_com", _accountOnMicrosoft, _companyOnMicrosoft);
+            string microsoftAccount = string.Format("/personal/{0}_{1}_onmicrosoft_com", _accountOnMicrosoft.Replace('.', '_'), _companyOnMicrosoft);
             string listTitle = "Documents";
             string serverRelativeUrl = microsoftAccount + "/" + listTitle + currPath;
             return serverRelativeUrl;
@@ -528,7 +533,20 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                 string relativeUrl = GetServerRelativeUrlForPath(trimmedRelativePath);
                 FileInformation fileInfo = Microsoft.SharePoint.Client.File.OpenBinaryDirect(_clientContext, relativeUrl);
                 var stream = new TempFileStreamWrapper();
-                fileInfo.Stream.CopyTo(stream);
+                // The response stream is closed after the copy; on a failed copy the temporary file
+                // is closed and deleted too.
+                using (var responseStream = fileInfo.Stream)
+                {
+                    try
+                    {
+                        responseStream.CopyTo(stream);
+                    }
+                    catch
+                    {
+                        stream.Dispose();
+                        throw;
+                    }
+                }
                 stream.Seek(0, SeekOrigin.Begin);
                 return stream;
             }

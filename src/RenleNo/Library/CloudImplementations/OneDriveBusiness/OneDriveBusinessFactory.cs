@@ -154,6 +154,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
 
             if (success)
             {
+                _currToken = token;
                 ParseAccountAndCompanyNamesFromUsername(username, out accountName, out companyName);
 
                 return true;
@@ -171,6 +172,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                     }
                     else
                     {
+                        token.LibraryURL = libraryUrl;
                         token.Username = username;
                         token.Password = password;
                     }
@@ -317,7 +319,8 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             var accountName = regexMatch.Groups[1].Value;
             var orgName = regexMatch.Groups[2].Value;
 
-            var sharePointSite = libraryUrl + String.Format("/personal/{1}_{0}_onmicrosoft_com/", orgName, accountName);
+            // The personal site's name has an underscore for each dot in the account name.
+            var sharePointSite = libraryUrl + String.Format("/personal/{1}_{0}_onmicrosoft_com/", orgName, accountName.Replace('.', '_'));
             var clientContext = new ClientContext(sharePointSite);
 
             var securePassword = new SecureString();
