@@ -211,11 +211,10 @@ namespace RenleNo.Library.CloudImplementations
 
         public CloudFileSystemEntry GetFileSystemEntryInternal(string path, out AppOrCloudInitializationResult result)
         {
-            var fileName = Path.GetFileName(path);
-
             // The last part of the path is the name looked up, with or without an extension; the
             // path before it is its folder.
-            var remoteDirPathCloudRooted = path.Substring(0, path.Length - fileName.Length).TrimEnd('/');
+            string remoteDirPathCloudRooted, fileName;
+            path.ExtractPathElements(out remoteDirPathCloudRooted, out fileName);
 
             var folderFound = client.Folders.Where(f => f.FullName.Equals(remoteDirPathCloudRooted)).FirstOrDefault();
 
