@@ -69,7 +69,7 @@ namespace RenleNo.Storage
                 return new TokenAsStreamWrapper(null, cloudInitializationResult.AppOrCloudInitializationResult);
             }
 
-            UsageAnalytics.UsageAnalytics.Instance.App_CloudSingIn(cloudFactory.CloudType);
+            UsageAnalytics.UsageAnalytics.Instance.App_CloudSignIn(cloudFactory.CloudType);
 
             _logger.Log($"SysTokenManager.GetToken: cloudFactory.GetToken: got token, saving and returning");
             // The token is saved before it is returned, so ReadAll moves its stream position to
@@ -110,14 +110,14 @@ namespace RenleNo.Storage
             var buffer = new byte[1024];
             stream.Seek(offset, SeekOrigin.Begin);
 
-            using (var str = new MemoryStream())
+            using (var memoryStream = new MemoryStream())
             {
-                int num;
-                while ((num = stream.Read(buffer, 0, buffer.Length)) > 0)
+                int read;
+                while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                 {
-                    str.Write(buffer, 0, num);
+                    memoryStream.Write(buffer, 0, read);
                 }
-                return str.ToArray();
+                return memoryStream.ToArray();
             }
         }
 
@@ -132,15 +132,13 @@ namespace RenleNo.Storage
                     Environment.ProcessorCount.ToString() +
                     Environment.UserName;
 
-                var serialString = serial;
-
                 // The old file is deleted first, so if the write fails that path holds no token at
                 // all.
                 sys.DeleteFile(path);
                 
                 var tokenBody = ReadAll(token, 0);
 
-                EncryptTokenToFile(path, serialString, tokenBody);
+                EncryptTokenToFile(path, serial, tokenBody);
 
                 // The file is hidden only after it is written; if hiding fails, the token stays in
                 // a visible file.
@@ -173,9 +171,7 @@ namespace RenleNo.Storage
                     Environment.ProcessorCount.ToString() +
                     Environment.UserName;
 
-                var serialString = serial;
-
-                var freshTokenBytes = DecryptTokenFromFile(path, serialString);
+                var freshTokenBytes = DecryptTokenFromFile(path, serial);
 
                 // A null result from decryption is turned into an exception so it is logged and
                 // handled like any other failure.
@@ -203,9 +199,7 @@ namespace RenleNo.Storage
 
         private byte[] DecryptTokenFromFile(string path, string serial)
         {
-            var RNcompensation = _tokenEncryptor.DecryptTokenFromFile(path, serial);
-
-            return RNcompensation;
+            return _tokenEncryptor.DecryptTokenFromFile(path, serial);
         }
 
         private void DeleteFiles(params string[] paths)

@@ -17,9 +17,7 @@ namespace RenleNo.Storage
 
         public byte[] DecryptTokenFromFile(string path, string serial)
         {
-            var RNcompensation = Encryptor.DecryptFromFile(path, serial);
-
-            return RNcompensation;
+            return Encryptor.DecryptFromFile(path, serial);
         }
     }
 }
