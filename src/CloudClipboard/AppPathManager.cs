@@ -32,8 +32,7 @@ namespace CloudClipboard
             var localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             var appDataPath = Path.Combine(localAppDataPath, "CloudClipboard");
             IOUtils.EnsureDirectoryExists(appDataPath);
-            var targetPath = Path.Combine(appDataPath, relativePath);
-            return targetPath;
+            return Path.Combine(appDataPath, relativePath);
         }
     }
 }

@@ -43,8 +43,7 @@ namespace CloudClipboard
                 var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
                 using (var reader = XmlReader.Create(stream, settings))
                 {
-                    var config = ((Config)serializer.Deserialize(reader));
-                    return config;
+                    return (Config)serializer.Deserialize(reader);
                 }
             }
         }

@@ -21,9 +21,7 @@ namespace CloudClipboard
             // exception of its own.
             try
             {
-                Exception ex = e.ExceptionObject as Exception;
-                Logger logger = LogManager.GetCurrentClassLogger();
-                logger.Fatal("Unhandled exception has been occurred in the current app domain.", ex);
+                LogManager.GetCurrentClassLogger().Fatal("Unhandled exception has been occurred in the current app domain.", e.ExceptionObject as Exception);
             }
             catch
             {
@@ -46,9 +44,7 @@ namespace CloudClipboard
         {
             try
             {
-                Exception ex = e.Exception;
-                Logger logger = LogManager.GetCurrentClassLogger();
-                logger.Fatal("Unhandled exception has been occurred in the application thread.", ex);
+                LogManager.GetCurrentClassLogger().Fatal("Unhandled exception has been occurred in the application thread.", e.Exception);
             }
             catch
             {

@@ -23,8 +23,7 @@ namespace CloudClipboard.Infrastructure
 
                 using (WebClient client = new WebClient())
                 {
-                    string resultString = client.DownloadString(requestUrl);
-                    return resultString; 
+                    return client.DownloadString(requestUrl);
                 }
             }
             catch (WebException)
@@ -41,8 +40,7 @@ namespace CloudClipboard.Infrastructure
         /// <returns>当前版本号。</returns>
         public string GetCurrentVersion()
         {
-            string currentVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            return currentVersion;
+            return Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
 
         public string GetLatestVersion(bool cachingEnabled = true)
@@ -52,9 +50,8 @@ namespace CloudClipboard.Infrastructure
                 if (cachingEnabled)
                     return _version;
             }
-            var version = WebGetString("Content/CloudClipboard/version.txt", false);
-            _version = version;
-            return version;
+            _version = WebGetString("Content/CloudClipboard/version.txt", false);
+            return _version;
         }
 
         /// <summary>
@@ -68,10 +65,9 @@ namespace CloudClipboard.Infrastructure
 
             Version latest;
             Version local;
-            bool isNewVersionExist = Version.TryParse(latestVersion?.Trim(), out latest) && Version.TryParse(localVersion, out local)
+            return Version.TryParse(latestVersion?.Trim(), out latest) && Version.TryParse(localVersion, out local)
                 ? latest > local
                 : string.Compare(latestVersion, localVersion) > 0;
-            return isNewVersionExist;
         }
     }
 }
