@@ -27,18 +27,18 @@ namespace CloudClipboard
 
         public string AuthentificationResult { get; set; }
 
-        public string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher reponseCatcher, Size initialBrowserWindowSize)
+        public string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher responseCatcher, Size initialBrowserWindowSize)
         {
             // The first address may already carry the answer, as Dropbox's does.
-            if (reponseCatcher.CheckAuthorized(url))
+            if (responseCatcher.CheckAuthorized(url))
             {
-                return reponseCatcher.ResponseCode;
+                return responseCatcher.ResponseCode;
             }
 
             string response = null;
             ThreadManager.Instance.InvokeUI(() =>
             {
-                _responseCatcher = reponseCatcher;
+                _responseCatcher = responseCatcher;
                 _response = null;
                 ClientSize = initialBrowserWindowSize;
                 WebBrowser browser = null;

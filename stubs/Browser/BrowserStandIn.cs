@@ -20,14 +20,14 @@ namespace CloudClipboard
 
         public string AuthentificationResult { get; set; }
 
-        public string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher reponseCatcher, Size initialBrowserWindowSize)
+        public string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher responseCatcher, Size initialBrowserWindowSize)
         {
             var address = url;
             for (var redirects = 0; address != null && redirects <= MaxRedirects; redirects++)
             {
-                if (reponseCatcher.CheckAuthorized(address))
+                if (responseCatcher.CheckAuthorized(address))
                 {
-                    return reponseCatcher.ResponseCode;
+                    return responseCatcher.ResponseCode;
                 }
 
                 var request = (HttpWebRequest)WebRequest.Create(WebImplementation.MapServiceUrl(address));

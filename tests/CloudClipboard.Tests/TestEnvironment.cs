@@ -117,10 +117,10 @@ namespace CloudClipboard.Tests
 
         public int Calls { get; private set; }
 
-        public string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher reponseCatcher, System.Drawing.Size initialBrowserWindowSize)
+        public string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher responseCatcher, System.Drawing.Size initialBrowserWindowSize)
         {
             Calls++;
-            return _closedByUser ? null : new BrowserStandIn().Authorize(url, reponseCatcher, initialBrowserWindowSize);
+            return _closedByUser ? null : new BrowserStandIn().Authorize(url, responseCatcher, initialBrowserWindowSize);
         }
     }
 }

@@ -4,9 +4,6 @@ namespace RenleNo.Library
 
     public interface IWebBrowserAuthenticator
     {
-        /// <summary>
-        /// Named arguments must use the exact parameter name reponseCatcher.
-        /// </summary>
-        string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher reponseCatcher, Size initialBrowserWindowSize);
+        string Authorize(string url, IWebBrowserAuthenticatorResponseCatcher responseCatcher, Size initialBrowserWindowSize);
     }
 }

@@ -10,12 +10,12 @@ namespace RenleNo.UsageAnalytics
     {
         public static readonly UsageAnalytics Instance = new UsageAnalytics();
 
-        public void App_CloudSingIn(CloudType cloudType)
+        public void App_CloudSignIn(CloudType cloudType)
         {
             LogManager.Logger.Log("UsageAnalytics: signed in to {0}", cloudType);
         }
 
-        public void App_CloudSingUp(CloudType cloudType)
+        public void App_CloudSignUp(CloudType cloudType)
         {
             LogManager.Logger.Log("UsageAnalytics: set up the app folder in {0}", cloudType);
         }

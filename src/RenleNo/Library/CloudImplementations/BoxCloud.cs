@@ -566,7 +566,7 @@ namespace RenleNo.Library.CloudImplementations
             // The parent has no Parent only when it is the account root. The only folder created
             // there is the top folder of ROOT, so this marks the first use of this account.
             if (parent.Parent == null)
-                UsageAnalytics.UsageAnalytics.Instance.App_CloudSingUp(CloudType.Box);
+                UsageAnalytics.UsageAnalytics.Instance.App_CloudSignUp(CloudType.Box);
 
             return ParseFolder(parent, response, out result);
         }

@@ -210,7 +210,7 @@ namespace RenleNo.Library.CloudImplementations
                         // A sign-in is counted only when the interactive flow produced a usable
                         // token.
                         if (newToken != null)
-                            UsageAnalytics.UsageAnalytics.Instance.App_CloudSingIn(CloudType.Box);
+                            UsageAnalytics.UsageAnalytics.Instance.App_CloudSignIn(CloudType.Box);
                     }
                     else
                     {

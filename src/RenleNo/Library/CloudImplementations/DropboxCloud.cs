@@ -129,7 +129,7 @@ namespace RenleNo.Library.CloudImplementations
                 // once to usage analytics.
                 if (oldRootCount == 0)
                 {
-                    UsageAnalytics.UsageAnalytics.Instance.App_CloudSingUp(RenleNo.BLTypes.CloudType.Dropbox);
+                    UsageAnalytics.UsageAnalytics.Instance.App_CloudSignUp(RenleNo.BLTypes.CloudType.Dropbox);
                 }
 
                 return ConvertDirectory(folder);

@@ -1130,7 +1130,7 @@ namespace RenleNo.Library.CloudImplementations
             bool createdRoot = requestIsForRootFolderCreation && (entry != null);
             if (createdRoot)
             {
-                UsageAnalytics.UsageAnalytics.Instance.App_CloudSingUp(RenleNo.BLTypes.CloudType.GoogleDrive);
+                UsageAnalytics.UsageAnalytics.Instance.App_CloudSignUp(RenleNo.BLTypes.CloudType.GoogleDrive);
             }
 
             if (entry != null)

@@ -188,7 +188,7 @@ namespace RenleNo.Library.CloudImplementations
 
               if (googleToken != null)
               {
-                UsageAnalytics.Instance.App_CloudSingIn(CloudType.GoogleDrive);
+                UsageAnalytics.Instance.App_CloudSignIn(CloudType.GoogleDrive);
               }
             }
             else

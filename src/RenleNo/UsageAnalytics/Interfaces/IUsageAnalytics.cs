@@ -38,8 +38,8 @@ namespace RenleNo.UsageAnalytics.Interfaces
         /// </summary>
         void App_Exception(string className, string methodName, Exception ex);
 
-        void App_CloudSingUp(CloudType cloudType);
-        void App_CloudSingIn(CloudType cloudType);
+        void App_CloudSignUp(CloudType cloudType);
+        void App_CloudSignIn(CloudType cloudType);
         void App_SignOutAndExit(CloudType cloudType);
 
         void Info_CloudAvailableSpace(CloudType cloudType, long cloudAvailableSpace);
