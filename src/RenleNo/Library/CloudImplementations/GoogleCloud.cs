@@ -135,8 +135,8 @@ namespace RenleNo.Library.CloudImplementations
             AppOrCloudInitializationResult internalGetEntryResult;
             // In this method, null together with Ok means "no such file yet". Null with any other
             // result is a real failure and stops the upload.
-            CloudFileSystemEntry existingParentEntry = InternalGetFileSystemEntry(path, out internalGetEntryResult);
-            if (existingParentEntry == null && internalGetEntryResult != AppOrCloudInitializationResult.Ok)
+            CloudFileSystemEntry existingEntry = InternalGetFileSystemEntry(path, out internalGetEntryResult);
+            if (existingEntry == null && internalGetEntryResult != AppOrCloudInitializationResult.Ok)
             {
                 result = internalGetEntryResult;
                 return false;
@@ -150,7 +150,7 @@ namespace RenleNo.Library.CloudImplementations
             CloudDirectoryEntry parentFolder;
             // New file: its parent folders are created as needed. Overwrite: the parent must
             // already exist, because the entry was just found inside it.
-            if (existingParentEntry == null)
+            if (existingEntry == null)
             {
                 parentFolder = InternalEnsureFolderExists(folderPath, out internalEnsureFolderExistsResult);
                 if (parentFolder == null)
@@ -173,7 +173,7 @@ namespace RenleNo.Library.CloudImplementations
             string fileId;
             // The content PUT needs a file id. A new file gets one from the metadata POST, which
             // also sets the title, parent and targetApp property.
-            if (existingParentEntry == null )
+            if (existingEntry == null )
             {
                 fileId = UploadFileMetadata(parentFolder, fileName, modifiedDate, out uploadMetadataResult);
                 if (fileId == null)
@@ -184,7 +184,7 @@ namespace RenleNo.Library.CloudImplementations
             }
             else
             {
-                fileId = existingParentEntry.Id;
+                fileId = existingEntry.Id;
                 if (fileId == null)
                 {
                     result = AppOrCloudInitializationResult.InternalError;
@@ -211,8 +211,7 @@ namespace RenleNo.Library.CloudImplementations
                 // PUT would overwrite it again.
                 if (modifiedDate.HasValue)
                 {
-                    bool updateModifiedDateResult = UpdateFileModifiedDate(fileId, modifiedDate.Value, out result);
-                    if (!updateModifiedDateResult)
+                    if (!UpdateFileModifiedDate(fileId, modifiedDate.Value, out result))
                     {
                         throw new Exception("Failed to update file modified date.");
                     }
@@ -226,7 +225,7 @@ namespace RenleNo.Library.CloudImplementations
             catch (Exception) // if something goes wrong, remove the metadata from cloud
             {
                 uploadSucceeded = false;
-                if (existingParentEntry == null)
+                if (existingEntry == null)
                 {
                     AppOrCloudInitializationResult deleteEntryResult;
                     DeleteFileByIdCore(fileId, out deleteEntryResult);
@@ -318,11 +317,9 @@ namespace RenleNo.Library.CloudImplementations
                 return null;
             }
 
-            IEnumerable<CloudFileSystemEntry> children = searchOption == CloudSearchOption.TopDirectoryOnly
+            return searchOption == CloudSearchOption.TopDirectoryOnly
                 ? GetChildren(folder, out result)
                 : GetChildrenRecursively(folder, out result, filterOnlyPaths);
-
-            return children;
         }
 
         public BLTypes.CloudSpaceInfo CloudSpaceInfo
@@ -356,9 +353,7 @@ namespace RenleNo.Library.CloudImplementations
                 return null;
             }
 
-            IDictionary<string, string> additionalHeadersDict = additionalHeaders ?? new Dictionary<string, string>();
-
-            var headers = new Dictionary<string, string>(additionalHeadersDict)
+            var headers = new Dictionary<string, string>(additionalHeaders ?? new Dictionary<string, string>())
             {
                 { "Authorization", "Bearer " + token.AccessToken },
                 { "Accept-Encoding", "gzip" },
@@ -546,15 +541,13 @@ namespace RenleNo.Library.CloudImplementations
                 bool canLoop = true;
                 var rootFilesMap = new Dictionary<string, GoogleDriveFileDTO>();
 
-                string fields = LIST_FILES_QUERY_FIELDS;
-
                 while (pageToken != null || canLoop)
                 {
                     canLoop = false;
 
                     var parameters = new Dictionary<string, string>{
                         { "q"          , query },
-                        { "fields"     , fields },
+                        { "fields"     , LIST_FILES_QUERY_FIELDS },
                         { "maxResults" , "999" /* max value is 1000 */ }
                     };
 
@@ -644,9 +637,9 @@ namespace RenleNo.Library.CloudImplementations
                         var nextDirEntryNode = currentDirEntryNode.Next; // could get invalidated. Store the reference in advance.
 
                         var entry = currentDirEntryNode.Value;
-                        var file1 = filesMap[entry.Id];
-                        var parentReference1 = file1.Parents != null ? file1.Parents.FirstOrDefault() : null;
-                        if (parentReference1 != null && parentReference1.Id == newEntry.Id)
+                        var queuedFile = filesMap[entry.Id];
+                        var queuedParentReference = queuedFile.Parents != null ? queuedFile.Parents.FirstOrDefault() : null;
+                        if (queuedParentReference != null && queuedParentReference.Id == newEntry.Id)
                         {
                             entry.Parent = currentDirEntry;
                             currentDirEntry.Children = currentDirEntry.Children.Concat(Enumerable.Repeat(entry, 1)).ToArray();
@@ -714,12 +707,12 @@ namespace RenleNo.Library.CloudImplementations
                     {
                         canLoop = false;
 
-                        long? lastChangeClosure1 = this._lastChangeId;
+                        long? lastChangeIdBeforePage = this._lastChangeId;
                         pageToken = ListChangesPerPage(tempChangesHashSet, tempChanges, pageToken, out result);
 
                         // Received paged data. There is new page, so restart the changes.
                         canReloadChanges = pageToken == null &&
-                                            (lastChangeClosure1.HasValue && lastChangeClosure1 != this._lastChangeId);
+                                            (lastChangeIdBeforePage.HasValue && lastChangeIdBeforePage != this._lastChangeId);
 
                         // The break sits after the cursor check, so a failed page leaves result at
                         // its failure code. Execution still goes on to apply what was collected,
@@ -775,7 +768,7 @@ namespace RenleNo.Library.CloudImplementations
                                             this._cloudEntriesCache.Remove(child.Id);
                                             if (child is CloudDirectoryEntry)
                                             {
-                                                dirEntriesLeft.Enqueue((CloudDirectoryEntry)(child as CloudDirectoryEntry));
+                                                dirEntriesLeft.Enqueue((CloudDirectoryEntry)child);
                                             }
                                         }
 
@@ -796,20 +789,20 @@ namespace RenleNo.Library.CloudImplementations
                             _changes[changedFileId] = change;
 
                             // Re calculate the cache where needed.
-                            CloudFileSystemEntry parentEntry = null;
+                            CloudFileSystemEntry changedEntry = null;
 
                             #region Changed entity
                             // For a known entry only the name, modified date and size are updated
                             // in place. A move to another parent is not applied here.
                             if (this._cloudEntriesCache.ContainsKey(changedFileId))
                             {
-                                parentEntry = _cloudEntriesCache[changedFileId];
-                                parentEntry.Name = changedFile.Title;
-                                parentEntry.Modified = changedFile.ModifiedDate;
+                                changedEntry = _cloudEntriesCache[changedFileId];
+                                changedEntry.Name = changedFile.Title;
+                                changedEntry.Modified = changedFile.ModifiedDate;
                                 // Folders have no fileSize, so the previous Size is kept for them.
                                 if (changedFile.FileSize.HasValue)
                                 {
-                                    parentEntry.Size = changedFile.FileSize.Value;
+                                    changedEntry.Size = changedFile.FileSize.Value;
                                 }
                             }
                             #endregion
@@ -826,37 +819,37 @@ namespace RenleNo.Library.CloudImplementations
                                 }
 
                                 // Convert the received CloudDirectoryEntry to the expected type (CloudFileSystemEntry).
-                                parentEntry = ConvertGoogleDriveFileToCloudFileSystemEntry(changedFile,
+                                changedEntry = ConvertGoogleDriveFileToCloudFileSystemEntry(changedFile,
                                     parentFolderEntry,
                                     preventAddEntryToParentChildren: true);
-                                _cloudEntriesCache[changedFileId] = parentEntry;
+                                _cloudEntriesCache[changedFileId] = changedEntry;
 
                                 if (parentFolderEntry != null && parentFolderEntry.Children != null)
                                 {
-                                    parentFolderEntry.Children = parentFolderEntry.Children.Concat(Enumerable.Repeat(parentEntry, 1)).ToArray();
+                                    parentFolderEntry.Children = parentFolderEntry.Children.Concat(Enumerable.Repeat(changedEntry, 1)).ToArray();
                                 }
 
                                 #region Hook-up parent folder when folders are recreated
                                 // A folder created in this batch adopts queued folders that name
                                 // it as their first parent. This makes the result independent of
                                 // the order of the changes.
-                                if (parentEntry is CloudDirectoryEntry) // Hook-up parent folder when folders are recreated
+                                if (changedEntry is CloudDirectoryEntry) // Hook-up parent folder when folders are recreated
                                 {
-                                    var parentDirEntry = (CloudDirectoryEntry)parentEntry;
+                                    var changedDirEntry = (CloudDirectoryEntry)changedEntry;
                                     var parentTempNode = parentsTemp.First;
                                     while (parentTempNode != null)
                                     {
                                         var parentTempNodeNext = parentTempNode.Next;
 
-                                        var f2 = parentTempNode.Value;
-                                        var change2 = _changes[f2.Id];
-                                        var file2 = change2.File;
-                                        string fileId2 = file2.Parents.First().Id;
+                                        var queuedEntry = parentTempNode.Value;
+                                        var queuedChange = _changes[queuedEntry.Id];
+                                        var queuedFile = queuedChange.File;
+                                        string queuedParentId = queuedFile.Parents.First().Id;
 
-                                        if (fileId2 == parentEntry.Id)
+                                        if (queuedParentId == changedEntry.Id)
                                         {
-                                            f2.Parent = parentDirEntry;
-                                            parentDirEntry.Children = parentDirEntry.Children.Concat(Enumerable.Repeat(f2, 1)).ToArray();
+                                            queuedEntry.Parent = changedDirEntry;
+                                            changedDirEntry.Children = changedDirEntry.Children.Concat(Enumerable.Repeat(queuedEntry, 1)).ToArray();
                                             parentsTemp.Remove(parentTempNode);
                                         }
 
@@ -867,7 +860,7 @@ namespace RenleNo.Library.CloudImplementations
                                     // later adoption.
                                     if (parentFolderEntry == null)
                                     {
-                                        parentsTemp.AddLast(parentDirEntry);
+                                        parentsTemp.AddLast(changedDirEntry);
                                     }
                                 }
                                 #endregion
@@ -989,7 +982,6 @@ namespace RenleNo.Library.CloudImplementations
                 result = AppOrCloudInitializationResult.InternalError;
                 return null;
             }
-            string length = changes.NextPageToken;
             // The cursor moves on every page, including pages before the last. The reload check in
             // ListChanges compares against the value from before this call.
             if (_lastChangeId == null || _lastChangeId.Value != changes.LargestChangeId)
@@ -1003,7 +995,7 @@ namespace RenleNo.Library.CloudImplementations
                 tempChanges[change.FileId] = change;
             }
 
-            return length;
+            return changes.NextPageToken;
         }
 
         /// <summary>
@@ -1104,8 +1096,7 @@ namespace RenleNo.Library.CloudImplementations
             var allParameters = new List<KeyValuePair<string, string>>(parameters);
             allParameters.Add(defaultParameter);
 
-            string properlyEscapedParametersString = string.Join("&", allParameters.Select(p => p.Key + "=" + HttpUtility.UrlEncode(p.Value)));
-            return "?" + properlyEscapedParametersString;
+            return "?" + string.Join("&", allParameters.Select(p => p.Key + "=" + HttpUtility.UrlEncode(p.Value)));
         }
 
         /// <summary>
@@ -1118,7 +1109,7 @@ namespace RenleNo.Library.CloudImplementations
             bool requestIsForRootFolderCreation = parentId == RootFolderId;
 
             // The JSON is built by concatenation; name and parentId go in as escaped JSON strings.
-            var data = "{\r\n\"title\": " + JsonConvert.ToString(name) + ",\r\n\"parents\": [{\"id\":" + JsonConvert.ToString(parentId) + "}],\r\n\"mimeType\": \"application/vnd.google-apps.folder\"}";
+            var data = "{\r\n\"title\": " + JsonConvert.ToString(name) + ",\r\n\"parents\": [{\"id\":" + JsonConvert.ToString(parentId) + "}],\r\n\"mimeType\": \"" + MIMETYPE_FOLDER + "\"}";
 
             string response = WebPostString(data, out result);
             if (response == null) {
@@ -1127,8 +1118,7 @@ namespace RenleNo.Library.CloudImplementations
 
             CloudDirectoryEntry entry = ParseFolder(parent, response);
             
-            bool createdRoot = requestIsForRootFolderCreation && (entry != null);
-            if (createdRoot)
+            if (requestIsForRootFolderCreation && entry != null)
             {
                 UsageAnalytics.UsageAnalytics.Instance.App_CloudSignUp(RenleNo.BLTypes.CloudType.GoogleDrive);
             }
@@ -1154,9 +1144,7 @@ namespace RenleNo.Library.CloudImplementations
                 var expConv = new Newtonsoft.Json.Converters.ExpandoObjectConverter();
                 dynamic deserializedObject = JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(response, expConv);
 
-                CloudDirectoryEntry entry = (CloudDirectoryEntry)responseParser.ParseFileSystemEntry(parent, deserializedObject);
-
-                return entry;
+                return (CloudDirectoryEntry)responseParser.ParseFileSystemEntry(parent, deserializedObject);
             }
             catch (Exception)
             {
@@ -1249,8 +1237,7 @@ namespace RenleNo.Library.CloudImplementations
 
             WebPatchFilesJson(fileId, partialGoogleDriveFileDTO, additionalParameters, out result);
 
-            bool updateModifiedDateSucceeded = (result == AppOrCloudInitializationResult.Ok);
-            return updateModifiedDateSucceeded;
+            return result == AppOrCloudInitializationResult.Ok;
         }
 
         private static string GetFileId(string response)
@@ -1295,7 +1282,7 @@ namespace RenleNo.Library.CloudImplementations
             GoogleToken oldToken = token;
 
             // A null FormPosition is passed through to refreshTokenFunc.
-            TokenWrapper tokenWrapper = this.refreshTokenFunc((TokenBase) token, this._tokenManager, null);
+            TokenWrapper tokenWrapper = this.refreshTokenFunc(token, this._tokenManager, null);
             this.token = tokenWrapper.Token as GoogleToken;
 
             if (token == null)
@@ -1330,7 +1317,7 @@ namespace RenleNo.Library.CloudImplementations
 
             GoogleToken oldToken = token;
 
-            TokenWrapper tokenWrapper = this.refreshTokenFunc((TokenBase) token, this._tokenManager, null);
+            TokenWrapper tokenWrapper = this.refreshTokenFunc(token, this._tokenManager, null);
             this.token = tokenWrapper.Token as GoogleToken;
 
             if (token == null)
@@ -1358,9 +1345,7 @@ namespace RenleNo.Library.CloudImplementations
 
             var requestUrl = string.Concat(API_URL, "/files/", fileId);
             var jsonDataStr = JsonConvert.SerializeObject(jsonObj);
-            var res = WebPostString(requestUrl, jsonDataStr, additionalGetParameters, patchMethodOverrideHeader, out result);
-
-            return res;
+            return WebPostString(requestUrl, jsonDataStr, additionalGetParameters, patchMethodOverrideHeader, out result);
         }
 
         private string WebPost(byte[] data, out AppOrCloudInitializationResult result)
@@ -1380,7 +1365,7 @@ namespace RenleNo.Library.CloudImplementations
 
             GoogleToken oldToken = token;
 
-            TokenWrapper tokenWrapper = refreshTokenFunc((TokenBase) token, _tokenManager, null);
+            TokenWrapper tokenWrapper = refreshTokenFunc(token, _tokenManager, null);
             token = tokenWrapper.Token as GoogleToken;
 
             if (token == null)
@@ -1424,7 +1409,7 @@ namespace RenleNo.Library.CloudImplementations
             }
 
             GoogleToken oldToken = token;
-            TokenWrapper tokenWrapper = refreshTokenFunc((TokenBase) token, _tokenManager, null);
+            TokenWrapper tokenWrapper = refreshTokenFunc(token, _tokenManager, null);
             token = tokenWrapper.Token as GoogleToken;
 
             if (token == null)
@@ -1502,7 +1487,7 @@ namespace RenleNo.Library.CloudImplementations
 
             GoogleToken oldToken = token;
 
-            TokenWrapper tokenWrapper = refreshTokenFunc((TokenBase) token, _tokenManager, null);
+            TokenWrapper tokenWrapper = refreshTokenFunc(token, _tokenManager, null);
             token = tokenWrapper.Token as GoogleToken;
 
             if (token == null)
@@ -1520,8 +1505,7 @@ namespace RenleNo.Library.CloudImplementations
                     cancellation,
                     out result);
 
-            bool httpRequestSucceeded = (result == AppOrCloudInitializationResult.Ok);
-            return httpRequestSucceeded;
+            return result == AppOrCloudInitializationResult.Ok;
         }
 
         private string WebGetCloudInfo(out AppOrCloudInitializationResult result)
@@ -1568,8 +1552,7 @@ namespace RenleNo.Library.CloudImplementations
                 bool quotaBytesTotalOk = long.TryParse(quotaBytesTotalStr, out quotaBytesTotal);
                 if (quotaBytesUsedAggregateOk && quotaBytesTotalOk)
                 {
-                    var cloudSpaceInfo = new RenleNo.BLTypes.CloudSpaceInfo(quotaBytesUsedAggregate, quotaBytesTotal);
-                    return cloudSpaceInfo;
+                    return new RenleNo.BLTypes.CloudSpaceInfo(quotaBytesUsedAggregate, quotaBytesTotal);
                 }
                 return null;
             }
@@ -1614,12 +1597,12 @@ namespace RenleNo.Library.CloudImplementations
         /// </summary>
         private void DeleteChildCore(string parentId, string childId, out AppOrCloudInitializationResult result)
         {
-            var downloadFileContentsWebHeaders = GetHeaders("application/unknown");
-            if (downloadFileContentsWebHeaders != null)
+            var headers = GetHeaders("application/unknown");
+            if (headers != null)
             {
                 this.web.Delete(
                     $"https://www.googleapis.com/drive/v2/files/{parentId}/children/{childId}",
-                    downloadFileContentsWebHeaders,
+                    headers,
                     out result
                 );
             }
@@ -1635,17 +1618,16 @@ namespace RenleNo.Library.CloudImplementations
         /// </summary>
         private bool DeleteFileByIdCore(string fileId, out AppOrCloudInitializationResult result)
         {
-            var downloadFileContentsWebHeaders = GetHeaders("application/unknown");
-            if (downloadFileContentsWebHeaders != null)
+            var headers = GetHeaders("application/unknown");
+            if (headers != null)
             {
                 this.web.Delete(
                     $"https://www.googleapis.com/drive/v2/files/{fileId}",
-                    downloadFileContentsWebHeaders,
+                    headers,
                     out result
                 );
 
-                bool operationSuccessful = (result == AppOrCloudInitializationResult.Ok); 
-                return operationSuccessful;
+                return result == AppOrCloudInitializationResult.Ok;
             }
             else
             {

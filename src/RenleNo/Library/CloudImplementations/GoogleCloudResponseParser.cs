@@ -28,14 +28,14 @@ namespace RenleNo.Library.CloudImplementations
             var id = item.id;
             // The root folder is given an empty name so paths built from the parent chain don't
             // start with its title.
-            var name = (id == "root") ? "" : item.title;
+            var name = (id == GoogleCloud.RootFolderId) ? "" : item.title;
             // fileSize is read as a string and parsed, so a non-numeric value throws here; items
             // without the property, such as folders, get -1 as a "no size" marker.
             var size = (Extensions.HasProperty(item, "fileSize")) ? Int64.Parse(item.fileSize) : -1L;
             var modifiedDate = GetModifiedDate(item);
             // Only the folder MIME type makes a directory; anything else, including items with no
             // mimeType, becomes a file.
-            return ((Extensions.HasProperty(item, "mimeType") && item.mimeType == "application/vnd.google-apps.folder") ?
+            return ((Extensions.HasProperty(item, "mimeType") && item.mimeType == GoogleCloud.MIMETYPE_FOLDER) ?
                     new CloudDirectory(id, name, size, modifiedDate, parent) as CloudFileSystemEntry :
                     new CloudFile(id, name, size, modifiedDate, parent) as CloudFileSystemEntry);
         }
@@ -54,18 +54,14 @@ namespace RenleNo.Library.CloudImplementations
         internal GoogleDriveChangesResponseDTO ParseChanges(string response)
         {
 
-            GoogleDriveChangesResponseDTO driveResult = JsonConvert.DeserializeObject<GoogleDriveChangesResponseDTO>(response);
-
-            return driveResult;
+            return JsonConvert.DeserializeObject<GoogleDriveChangesResponseDTO>(response);
 
         }
 
 
         internal GoogleDriveFilesListResponseDTO ParseFilesList(string response)
         {
-            GoogleDriveFilesListResponseDTO driveResult = JsonConvert.DeserializeObject<GoogleDriveFilesListResponseDTO>(response);
-
-            return driveResult;
+            return JsonConvert.DeserializeObject<GoogleDriveFilesListResponseDTO>(response);
         }
 
     }

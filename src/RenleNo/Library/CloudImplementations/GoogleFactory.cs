@@ -53,11 +53,10 @@ namespace RenleNo.Library.CloudImplementations
     {
       // A fresh random state value is sent with each sign-in request, so every authorization round
       // trip carries its own state.
-      var state = System.Guid.NewGuid();
-      var state_string = state.ToString();
+      var state = System.Guid.NewGuid().ToString();
 
       var url = oAuth
-        .Authorize(AUTH_URL, tokenManager.TokenSettings.CallbackUrl, state_string, SCOPE);
+        .Authorize(AUTH_URL, tokenManager.TokenSettings.CallbackUrl, state, SCOPE);
 
       var response = _webBrowserAuthenticator
         .Authorize(url, new GoogleDrive.GoogleDriveAuthResponseCatcher(), new System.Drawing.Size(700, 533));
@@ -95,7 +94,7 @@ namespace RenleNo.Library.CloudImplementations
     /// </summary>
     protected GoogleToken DeserializeToken(Stream tokenStream)
     {
-      _logger.Log(string.Format("BoxFactory.DeserializeToken: started..."));
+      _logger.Log("GoogleFactory.DeserializeToken: started...");
 
       tokenStream.Position = 0;
       using (StreamReader reader = new StreamReader(tokenStream))
