@@ -97,8 +97,7 @@ namespace RenleNo.Library.CloudImplementations
             if (folderEntry == null)
                 return null;
 
-            var entry = (CloudDirectory)ConvertFolderEntryToCloudEntry(folderEntry);
-            return entry;
+            return (CloudDirectory)ConvertFolderEntryToCloudEntry(folderEntry);
         }
 
         public CloudDirectoryEntry EnsureFolderExists(string path, out AppOrCloudInitializationResult result)
@@ -117,8 +116,7 @@ namespace RenleNo.Library.CloudImplementations
 
             result = AppOrCloudInitializationResult.Ok;
 
-            var entry = (CloudDirectory)ConvertFolderEntryToCloudEntry(folderEntry);
-            return entry;
+            return (CloudDirectory)ConvertFolderEntryToCloudEntry(folderEntry);
         }
 
         protected bool UploadFileInternal(string path, Stream file, DateTime? modifiedDate, out AppOrCloudInitializationResult result)
@@ -158,9 +156,7 @@ namespace RenleNo.Library.CloudImplementations
                 var fileEntry = GetFileSystemEntryInternal(path, out result);
                 if (fileEntry == null)
                     return false;
-                var id = fileEntry.Id;
-
-                uploadResult = client.UpdateFileModifiedDate(id, modifiedDate, out result);
+                uploadResult = client.UpdateFileModifiedDate(fileEntry.Id, modifiedDate, out result);
             }
 
             return uploadResult;
@@ -169,14 +165,13 @@ namespace RenleNo.Library.CloudImplementations
         public bool UploadFile(string path, Stream file, DateTime? modifiedDate, CancellationToken cancellation, out AppOrCloudInitializationResult result)
         {
             var pathRooted = GetRootedPath(path);
-            var ret = UploadFileInternal(pathRooted, file, modifiedDate, out result);
-            if (!ret)
+            if (!UploadFileInternal(pathRooted, file, modifiedDate, out result))
                 return false;
 
-            AppOrCloudInitializationResult result1;
+            AppOrCloudInitializationResult refreshResult;
             // Usage is refreshed only after a successful upload; a failed refresh does not change
             // the return value.
-            RefreshCloudSpaceInfo(out result1);
+            RefreshCloudSpaceInfo(out refreshResult);
 
             return true;
         }
@@ -184,14 +179,14 @@ namespace RenleNo.Library.CloudImplementations
         protected Stream DownloadFileInternal(string path, out AppOrCloudInitializationResult result)
         {
             // Looks in the cached listing, not the server, and compares full rooted paths exactly.
-            var f = AllFiles.FirstOrDefault(x => path.Equals(x.FullName));
-            if (f == null)
+            var fileEntry = AllFiles.FirstOrDefault(x => path.Equals(x.FullName));
+            if (fileEntry == null)
             {
                 result = AppOrCloudInitializationResult.InternalError;
                 return null;
             }
 
-            return client.DowloadFile(f.Id, out result);
+            return client.DownloadFile(fileEntry.Id, out result);
         }
 
         public Stream DownloadFile(string path, out AppOrCloudInitializationResult result)
@@ -205,8 +200,7 @@ namespace RenleNo.Library.CloudImplementations
             // Paths already starting with RootFolder pass through unchanged. Otherwise, e.g. "/x/"
             // becomes "/CloudClipboard//x/", then "/CloudClipboard/x/", then "/CloudClipboard/x".
             if (path.StartsWith(SkyDriveCloud.RootFolder)) return path;
-            var rootedPath = (SkyDriveCloud.RootFolder + "/" + path).Replace("//", "/").TrimEnd('/');
-            return rootedPath;
+            return (SkyDriveCloud.RootFolder + "/" + path).Replace("//", "/").TrimEnd('/');
         }
 
         public CloudFileSystemEntry GetFileSystemEntryInternal(string path, out AppOrCloudInitializationResult result)
@@ -267,16 +261,16 @@ namespace RenleNo.Library.CloudImplementations
             }
             else
             {
-                var folders = client.GetFolder(path, out result);
+                var folder = client.GetFolder(path, out result);
                 // A folder that is missing, or whose lookup failed, gives null with that result.
-                if (folders == null)
+                if (folder == null)
                     return null;
-                rootEntry = (CloudDirectoryEntry)ConvertFolderEntryToCloudEntry(folders);
+                rootEntry = (CloudDirectoryEntry)ConvertFolderEntryToCloudEntry(folder);
 
                 if (result != AppOrCloudInitializationResult.Ok)
                     return null;
 
-                var items = client.GetFolderChildren(folders.Id, out result);
+                var items = client.GetFolderChildren(folder.Id, out result);
                 if (result != AppOrCloudInitializationResult.Ok)
                     return null;
 
@@ -285,7 +279,7 @@ namespace RenleNo.Library.CloudImplementations
                 {
                     // Children are built against the listed folder, so their full names hang under
                     // it, and each converted child is added to rootEntry's Children.
-                    var entry = SkyDrive.CreateFolderEntryFromMetadata(child, folders);
+                    var entry = SkyDrive.CreateFolderEntryFromMetadata(child, folder);
                     convertedChildren.Add(entry);
                 }
 
@@ -294,8 +288,7 @@ namespace RenleNo.Library.CloudImplementations
 
             foreach (var entry in foldersOrfiles)
             {
-                var skyDriveCloud = ConvertFolderEntryToCloudEntry(entry, rootEntry);
-                entries.Add(skyDriveCloud);
+                entries.Add(ConvertFolderEntryToCloudEntry(entry, rootEntry));
             }
 
             return entries;
@@ -366,21 +359,17 @@ namespace RenleNo.Library.CloudImplementations
             // client update time when it does not parse.
             if(!DateTime.TryParse(file.description, out mdatePure))
                 mdatePure = Convert.ToDateTime(file.client_updated_time);
-            var f = new CloudFile(
+            return new CloudFile(
                 file.id,
                 name,
-                (long)file.size,
+                file.size,
                 mdatePure,
                 ConvertDirectory(FindFolderCore(file.parent_id)));
-
-            return f;
         }
 
         OneDriveFolderEntryInfo FindFolderCore(string id)
         {
-            var folder = client.Folders.FirstOrDefault(f => f.Id == id);
-
-            return folder;
+            return client.Folders.FirstOrDefault(f => f.Id == id);
         }
 
         CloudDirectory ConvertDirectory(OneDriveFolderEntryInfo folder)
@@ -402,12 +391,12 @@ namespace RenleNo.Library.CloudImplementations
 
         void RefreshCloudSpaceInfo(out AppOrCloudInitializationResult result)
         {
-            var cloudSpaceINfo = client.GetCloudSpaceInfo(out result);
-            if (cloudSpaceINfo != null)
+            var cloudSpaceInfo = client.GetCloudSpaceInfo(out result);
+            if (cloudSpaceInfo != null)
             {
                 lock (_cloudSpaceInfoLockObject)
                 {
-                    _cloudSpaceInfo = cloudSpaceINfo;
+                    _cloudSpaceInfo = cloudSpaceInfo;
                 }
             }
         }
@@ -417,14 +406,14 @@ namespace RenleNo.Library.CloudImplementations
             var pathRooted = GetRootedPath(path);
             // A path is looked up as a file first, then as a folder; when neither exists, nothing
             // is deleted. A failed file lookup keeps its result.
-            var fs = GetFileSystemEntryInternal(pathRooted, out result);
-            if (fs == null && result == AppOrCloudInitializationResult.Ok)
-                fs = GetFolder(pathRooted, out result);
+            var entry = GetFileSystemEntryInternal(pathRooted, out result);
+            if (entry == null && result == AppOrCloudInitializationResult.Ok)
+                entry = GetFolder(pathRooted, out result);
 
-            if (fs == null)
+            if (entry == null)
                 return;
 
-            client.DeleteFileSystemEntry(fs.Id, out result);
+            client.DeleteFileSystemEntry(entry.Id, out result);
         }
 
         public bool CheckCloudAccessable()

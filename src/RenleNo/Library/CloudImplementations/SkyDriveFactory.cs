@@ -40,33 +40,31 @@ namespace RenleNo.Library.CloudImplementations
             client = new SkyDrive(tokenManager.TokenSettings.CloudSettings.AppKey, tokenManager.TokenSettings.CloudSettings.AppSecret, _logger, tokenManager);
             client.Authenticate(false);
 
-            var auth = this.authentificator;
             string authentificationResult = null;
             bool? authDlgShownSuccess = false;
             // The sign-in dialog must run on the UI thread; the values it sets are captured here
             // and read after the call.
             RenleNo.Utils.ThreadManager.Instance.InvokeUI(() =>
                 {
-                    authDlgShownSuccess = auth.ShowAuthentificationDialog(client.AuthURI);
-                    authentificationResult = auth.AuthentificationResult;
+                    authDlgShownSuccess = authentificator.ShowAuthentificationDialog(client.AuthURI);
+                    authentificationResult = authentificator.AuthentificationResult;
                 });
             // Covers both a dialog that fails to show and one that is dismissed, since null also
             // counts as not shown.
             if (authDlgShownSuccess != true)
-                return new TokenAsStreamWrapper((Stream)null, AppOrCloudInitializationResult.CancelRequested);
+                return new TokenAsStreamWrapper(null, AppOrCloudInitializationResult.CancelRequested);
 
             client.AccessCode = authentificationResult;
             // An empty access code after a shown dialog counts as a corrupted token rather than a
             // cancel.
             if (string.IsNullOrEmpty(authentificationResult))
-                return new TokenAsStreamWrapper((Stream)null, AppOrCloudInitializationResult.TokenIsCorrupted);
+                return new TokenAsStreamWrapper(null, AppOrCloudInitializationResult.TokenIsCorrupted);
 
             _logger.Log(string.Format("SkyDriveFactory.GetToken: exchanging request token to access token and retuning"));
 
             AppOrCloudInitializationResult result;
-            bool success = client.RequestRereshToken(out result);
-            if (!success)
-                return new TokenAsStreamWrapper((Stream)null, result);
+            if (!client.RequestRefreshToken(out result))
+                return new TokenAsStreamWrapper(null, result);
 
             // Only the access token is serialized; Create reads it back with the matching
             // deserializer.

@@ -90,7 +90,7 @@ namespace RenleNo.Library.SkyDriveApi
         /// Gets tokens for the access code from the sign-in, or else new ones for the refresh
         /// token held.
         /// </summary>
-        public bool RequestRereshToken(out AppOrCloudInitializationResult result)
+        public bool RequestRefreshToken(out AppOrCloudInitializationResult result)
         {
             var data = new Dictionary<string, string>
             {
@@ -117,7 +117,7 @@ namespace RenleNo.Library.SkyDriveApi
             var token = SkyDriveWebHelper.ProcessPostRequest<AccessToken>(TokenUrl, data.FormatData(), SkyDriveWebHelper.RequestContentType.Url, out result);
             if (token == null || string.IsNullOrEmpty(token.access_token))
             {
-                _logger.Log("SkyDrive.RequestRereshToken: no token: {0}", result);
+                _logger.Log("SkyDrive.RequestRefreshToken: no token: {0}", result);
                 if (result == AppOrCloudInitializationResult.Ok)
                 {
                     result = AppOrCloudInitializationResult.AuthenticationException;
@@ -152,7 +152,7 @@ namespace RenleNo.Library.SkyDriveApi
 
             _logger.Log("SkyDrive: the request was refused, renewing the access token...");
             AppOrCloudInitializationResult refreshResult;
-            if (!RequestRereshToken(out refreshResult))
+            if (!RequestRefreshToken(out refreshResult))
             {
                 return response;
             }
@@ -365,7 +365,7 @@ namespace RenleNo.Library.SkyDriveApi
         /// <summary>
         /// The file's content in a stream at position 0.
         /// </summary>
-        public Stream DowloadFile(string fileId, out AppOrCloudInitializationResult result)
+        public Stream DownloadFile(string fileId, out AppOrCloudInitializationResult result)
         {
             return Send((string token, out AppOrCloudInitializationResult r) =>
                 SkyDriveWebHelper.ProcessGetTempFileStreamRequest(GetApiUrl(fileId + "/content", token), out r), out result);

@@ -20,10 +20,10 @@ namespace RenleNo.Library.SkyDriveApi.Utils
             try
             {
                 var responseString = string.Empty;
-                var httpRquest = CreateWebRequest(url, "GET");
+                var httpRequest = CreateWebRequest(url, "GET");
 
-                var resposne = httpRquest.GetResponse() as HttpWebResponse;
-                using (var stream = new StreamReader(resposne.GetResponseStream()))
+                var response = httpRequest.GetResponse() as HttpWebResponse;
+                using (var stream = new StreamReader(response.GetResponseStream()))
                 {
                     responseString = stream.ReadToEnd();
                 }
@@ -41,11 +41,9 @@ namespace RenleNo.Library.SkyDriveApi.Utils
                 // one, the server was not reached.
                 if (ex.Response is HttpWebResponse)
                 {
-                    // Both branches give AuthenticationException, so any HTTP error status, not
-                    // only 401, is reported as an authentication failure.
-                    result = ((HttpWebResponse) ex.Response).StatusCode == HttpStatusCode.Unauthorized
-                        ? AppOrCloudInitializationResult.AuthenticationException
-                        : AppOrCloudInitializationResult.AuthenticationException;
+                    // Any HTTP error status, not only 401, is reported as an authentication
+                    // failure.
+                    result = AppOrCloudInitializationResult.AuthenticationException;
                 }
                 else
                 {
@@ -74,19 +72,16 @@ namespace RenleNo.Library.SkyDriveApi.Utils
         {
             try
             {
-                var responseString = string.Empty;
-                var httpRquest = CreateWebRequest(url, "DELETE");
+                var httpRequest = CreateWebRequest(url, "DELETE");
 
-                httpRquest.GetResponse().Close();
+                httpRequest.GetResponse().Close();
                 result = AppOrCloudInitializationResult.Ok;
             }
             catch (WebException ex)
             {
                 if (ex.Response is HttpWebResponse)
                 {
-                    result = ((HttpWebResponse) ex.Response).StatusCode == HttpStatusCode.Unauthorized
-                        ? AppOrCloudInitializationResult.AuthenticationException
-                        : AppOrCloudInitializationResult.AuthenticationException;
+                    result = AppOrCloudInitializationResult.AuthenticationException;
                 }
                 else
                 {
@@ -151,9 +146,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
             {
                 if (ex.Response is HttpWebResponse)
                 {
-                    result = ((HttpWebResponse) ex.Response).StatusCode == HttpStatusCode.Unauthorized
-                           ? AppOrCloudInitializationResult.AuthenticationException
-                           : AppOrCloudInitializationResult.AuthenticationException;
+                    result = AppOrCloudInitializationResult.AuthenticationException;
                 }
                 else
                 {
@@ -175,9 +168,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
 
         public static string SerializeObjectToJSONString(object obj)
         {
-            var serialized = JsonConvert.SerializeObject(obj);
-
-            return serialized;
+            return JsonConvert.SerializeObject(obj);
         }
 
         /// <summary>
@@ -205,9 +196,9 @@ namespace RenleNo.Library.SkyDriveApi.Utils
             }
         }
 
-        public static bool ProcessPutRequest(string UploadURI, Stream fileStream, string contentType, out AppOrCloudInitializationResult result)
+        public static bool ProcessPutRequest(string uploadUri, Stream fileStream, string contentType, out AppOrCloudInitializationResult result)
         {
-            return ProcessPutRequest(UploadURI, fileStream, contentType, null, out result);
+            return ProcessPutRequest(uploadUri, fileStream, contentType, null, out result);
         }
 
         /// <summary>
@@ -222,12 +213,12 @@ namespace RenleNo.Library.SkyDriveApi.Utils
 
                 if (headers != null)
                 {
-                    foreach (var str in headers.Keys)
+                    foreach (var headerName in headers.Keys)
                     {
-                        var headerValue = headers[str];
+                        var headerValue = headers[headerName];
                         // Headers.Add throws for restricted headers such as Content-Type, which
                         // drops the request into the InternalError branch.
-                        httpRequest.Headers.Add(str, headerValue);
+                        httpRequest.Headers.Add(headerName, headerValue);
                     }
                 } 
 
@@ -271,15 +262,13 @@ namespace RenleNo.Library.SkyDriveApi.Utils
             }
             catch (WebException ex)
             {
-                LogManager.Logger.Log("SkyDrive.ProcessPutRequest WebException");
+                LogManager.Logger.Log("SkyDriveWebHelper.ProcessPutRequest WebException");
                 LogManager.Logger.Log(ex);
                 if (ex.Response is HttpWebResponse)
                 {
                     // The parsed error is thrown away; this call only consumes the error body.
                     RetrieveOneDriveErrorFromResponse(ex.Response);
-                    result = ((HttpWebResponse) ex.Response).StatusCode == HttpStatusCode.Unauthorized
-                        ? AppOrCloudInitializationResult.AuthenticationException
-                        : AppOrCloudInitializationResult.AuthenticationException;
+                    result = AppOrCloudInitializationResult.AuthenticationException;
                 }
                 else
                 {
@@ -289,14 +278,14 @@ namespace RenleNo.Library.SkyDriveApi.Utils
             }
             catch (JsonException ex)
             {
-                LogManager.Logger.Log("SkyDrive.ProcessPutRequest JsonException");
+                LogManager.Logger.Log("SkyDriveWebHelper.ProcessPutRequest JsonException");
                 LogManager.Logger.Log(ex);
                 result = AppOrCloudInitializationResult.AuthenticationException;
                 return false;
             }
             catch (Exception ex)
             {
-                LogManager.Logger.Log("SkyDrive.ProcessPutRequest Exception");
+                LogManager.Logger.Log("SkyDriveWebHelper.ProcessPutRequest Exception");
                 LogManager.Logger.Log(ex);
                 result = AppOrCloudInitializationResult.InternalError;
                 return false;
@@ -337,10 +326,10 @@ namespace RenleNo.Library.SkyDriveApi.Utils
         {
             try
             {
-                var httpRquest = CreateWebRequest(downloadUri, "GET");
+                var httpRequest = CreateWebRequest(downloadUri, "GET");
 
-                var resposne = httpRquest.GetResponse() as HttpWebResponse;
-                if (resposne == null)
+                var response = httpRequest.GetResponse() as HttpWebResponse;
+                if (response == null)
                 {
                     result = AppOrCloudInitializationResult.AuthenticationException;
                     return null;
@@ -348,7 +337,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
 
                 var memoryStream = new MemoryStream();
                 // Closing the response stream frees the connection for the next request.
-                using (var stream = resposne.GetResponseStream())
+                using (var stream = response.GetResponseStream())
                 {
                     stream.CopyTo(memoryStream);
                 }
@@ -361,9 +350,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
             {
                 if (ex.Response is HttpWebResponse)
                 {
-                    result = ((HttpWebResponse) ex.Response).StatusCode == HttpStatusCode.Unauthorized
-                        ? AppOrCloudInitializationResult.AuthenticationException
-                        : AppOrCloudInitializationResult.AuthenticationException;
+                    result = AppOrCloudInitializationResult.AuthenticationException;
                 }
                 else
                 {
@@ -401,10 +388,10 @@ namespace RenleNo.Library.SkyDriveApi.Utils
         {
             try
             {
-                var httpRquest = CreateWebRequest(downloadUri, "GET");
+                var httpRequest = CreateWebRequest(downloadUri, "GET");
 
-                var resposne = httpRquest.GetResponse() as HttpWebResponse;
-                if (resposne == null)
+                var response = httpRequest.GetResponse() as HttpWebResponse;
+                if (response == null)
                 {
                     result = AppOrCloudInitializationResult.AuthenticationException;
                     return null;
@@ -417,7 +404,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
                 var fs = File.Create(tempFileName);
                 var wrapper = new TempFileStreamWrapper(fs);
 
-                using (var stream = resposne.GetResponseStream())
+                using (var stream = response.GetResponseStream())
                 {
                     try
                     {
@@ -439,9 +426,7 @@ namespace RenleNo.Library.SkyDriveApi.Utils
             {
                 if (ex.Response is HttpWebResponse)
                 {
-                    result = ((HttpWebResponse) ex.Response).StatusCode == HttpStatusCode.Unauthorized
-                        ? AppOrCloudInitializationResult.AuthenticationException
-                        : AppOrCloudInitializationResult.AuthenticationException;
+                    result = AppOrCloudInitializationResult.AuthenticationException;
                 }
                 else
                 {
