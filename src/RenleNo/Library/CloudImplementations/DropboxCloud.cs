@@ -97,11 +97,11 @@ namespace RenleNo.Library.CloudImplementations
             }
 
             var rootedPath = GetRootedPath(path);
-            var cinfo = InternalGetFolder(rootedPath, out result);
-			if (cinfo == null) { return null; }
+            var folder = InternalGetFolder(rootedPath, out result);
+			if (folder == null) { return null; }
             try
             {
-                return ConvertDirectory(cinfo);
+                return ConvertDirectory(folder);
             }
             catch (SharpBoxException sbxex)
             {
@@ -272,7 +272,6 @@ namespace RenleNo.Library.CloudImplementations
 		{
             var rootedPath = GetRootedPath(path);
 
-            var dirPath = rootedPath;
 		    try
             {
 				// The recursive listing comes from the incremental delta state, not from walking
@@ -318,7 +317,7 @@ namespace RenleNo.Library.CloudImplementations
 			    }
 
                 //GetFolder(Path, out result) is not used because it adds ICloudRoot to the path :(.
-                var folder = InternalGetFolder(dirPath, out result);
+                var folder = InternalGetFolder(rootedPath, out result);
                 if (folder == null) { return null; }
                 var fileDirectoryList = GetFolderWithChildren(folder);
                 if(fileDirectoryList == null)
@@ -355,8 +354,7 @@ namespace RenleNo.Library.CloudImplementations
             try
             {
                 result = AppOrCloudInitializationResult.Ok;
-                var root = storage.GetRoot();
-                return root;
+                return storage.GetRoot();
             }
             catch(SharpBoxException sbxex)
             {
@@ -388,9 +386,7 @@ namespace RenleNo.Library.CloudImplementations
                     return root;
                 }
 
-                var folder = storage.GetFolder(@"/" + path, root);
-
-                return folder;
+                return storage.GetFolder(@"/" + path, root);
             }
             catch (SharpBoxException sbxex)
             {
@@ -429,7 +425,7 @@ namespace RenleNo.Library.CloudImplementations
         /// </summary>
         private static IEnumerable<ICloudFileSystemEntry> GetFolderWithChildren(ICloudDirectoryEntry root)
         {
-            var list = new List<ICloudFileSystemEntry>() { (ICloudFileSystemEntry)root };
+            var list = new List<ICloudFileSystemEntry>() { root };
             ICloudFileSystemEntry child;
             int pos = 0;
             while ((child = root.GetChild(pos++)) != null)
@@ -713,7 +709,7 @@ namespace RenleNo.Library.CloudImplementations
             // OAuthUrlGenerator and OAuthConsumerContext are internal to SharpBox, so they are
             // found by name in the same assembly as the access token and called through
             // reflection.
-            var allTypes = currentAccessTokenType.Assembly.GetType("AppLimit.CloudComputing.SharpBox.Common.Net.oAuth.Impl.OAuthUrlGenerator");
+            var urlGeneratorType = currentAccessTokenType.Assembly.GetType("AppLimit.CloudComputing.SharpBox.Common.Net.oAuth.Impl.OAuthUrlGenerator");
 
             Type oAuthContextType =
                 currentAccessTokenType.Assembly.GetType("AppLimit.CloudComputing.SharpBox.Common.Net.oAuth.Context.OAuthConsumerContext");
@@ -725,11 +721,11 @@ namespace RenleNo.Library.CloudImplementations
 
             var oAuthContext = oAuthContextTypeCtorInfo.Invoke(new object[] { cloudAppKey, cloudAppSecret });
 
-            var mi3 = allTypes.GetMethod("GenerateSignedUrl", BindingFlags.Static | BindingFlags.Public, Type.DefaultBinder,
+            var generateSignedUrlMethod = urlGeneratorType.GetMethod("GenerateSignedUrl", BindingFlags.Static | BindingFlags.Public, Type.DefaultBinder,
                 new[] { typeof(String), typeof(String), oAuthContextType, currentAccessTokenType, typeof(Dictionary<string, string>) }, null);
             // The signed URL carries the OAuth signature for a POST to this method, built from the
             // app key and secret and the current token.
-            var apiMethodSignedUrl = (string)mi3.Invoke(null, new object[] { apiMethodUrl, "POST", oAuthContext, currentAccessToken, oauthGetParametersWithSignature });
+            var apiMethodSignedUrl = (string)generateSignedUrlMethod.Invoke(null, new object[] { apiMethodUrl, "POST", oAuthContext, currentAccessToken, oauthGetParametersWithSignature });
 
             // ************************************************ Using reflection (End) *******************************************************
             var additionalHeadersCopy = additionalHeaders ?? new Dictionary<string, string>();
@@ -738,9 +734,7 @@ namespace RenleNo.Library.CloudImplementations
             // Add throws if the caller already supplied one.
             additionalHeadersCopyWithPostContentType.Add(@"Content-Type", contentType);
 
-            var responseString = web.PostString(apiMethodSignedUrl, bodyContent, out result, additionalHeaders: additionalHeadersCopyWithPostContentType);
-
-            return responseString;
+            return web.PostString(apiMethodSignedUrl, bodyContent, out result, additionalHeaders: additionalHeadersCopyWithPostContentType);
         }
 		
 		public void DeleteFileSystemEntry(string path, out AppOrCloudInitializationResult result)

@@ -9,8 +9,7 @@ namespace RenleNo.Library.CloudImplementations.Dropbox
 
         public override bool CanConvert(Type objectType)
         {
-            var res = objectType.Equals(typeof(DropboxDeltaEntryPairDTO));
-            return res;
+            return objectType.Equals(typeof(DropboxDeltaEntryPairDTO));
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
@@ -21,13 +20,11 @@ namespace RenleNo.Library.CloudImplementations.Dropbox
             var metadata = serializer.Deserialize<DropboxDeltaEntryMetadataDTO>(reader);
             reader.Read();
 
-            var res = new DropboxDeltaEntryPairDTO
+            return new DropboxDeltaEntryPairDTO
             {
                 Path = path,
                 Metadata = metadata
             };
-
-            return res;
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

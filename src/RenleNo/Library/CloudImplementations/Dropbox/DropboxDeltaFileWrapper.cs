@@ -70,9 +70,7 @@ namespace RenleNo.Library.CloudImplementations.Dropbox
         {
             var path = _deltaEntryMetadata.path;
             path = path.TrimEnd('/');
-            var result = path.Substring(0, path.LastIndexOf('/')).IncludeLeadingSlash();
-            result = result.ToLower();
-            return result;
+            return path.Substring(0, path.LastIndexOf('/')).IncludeLeadingSlash().ToLower();
         }
 
         #endregion
