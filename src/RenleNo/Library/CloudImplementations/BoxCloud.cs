@@ -202,12 +202,10 @@ namespace RenleNo.Library.CloudImplementations
         public Dictionary<string, BoxFileSystemEntryDTO> SearchEntriesInternal(string query,
             out AppOrCloudInitializationResult result)
         {
-            var folderPath = ROOT;
-
             var returnedEntries = new Dictionary<string, BoxFileSystemEntryDTO>();
             // The search is limited to items below the root folder by passing its id as
             // ancestor_folder_ids.
-            var folder = InternalGetFolder(folderPath, out result);
+            var folder = InternalGetFolder(ROOT, out result);
             if (folder == null)
             {
                 if (result != AppOrCloudInitializationResult.Ok)
@@ -365,13 +363,11 @@ namespace RenleNo.Library.CloudImplementations
             // keeps the failure code.
             if (file != null && (entry as CloudDirectory) == null)
             {
-                var oldFile = file;
-                var id = file.Id;
-                entry = GetFileMetadataById(id, file.Parent, out result);
+                entry = GetFileMetadataById(file.Id, file.Parent, out result);
                 if (result != AppOrCloudInitializationResult.Ok)
                 {
-                    _logger.Log("BoxCloud.InternalGetFileSystemEntry: Failed to get file metadata by id={0}", id);
-                    return oldFile;
+                    _logger.Log("BoxCloud.InternalGetFileSystemEntry: Failed to get file metadata by id={0}", file.Id);
+                    return file;
                 }
             }
             return entry;
@@ -384,8 +380,7 @@ namespace RenleNo.Library.CloudImplementations
             if (response == null)
                 return null;
 
-            var folder = ParseFolder(parent, response, out result);
-            return folder;
+            return ParseFolder(parent, response, out result);
         }
 
         private IEnumerable<CloudFileSystemEntry> GetFolderItemsById(string id, CloudDirectoryEntry cloudFolder,
@@ -467,8 +462,7 @@ namespace RenleNo.Library.CloudImplementations
 
         private byte[] GetFileContentById(string id, out AppOrCloudInitializationResult result)
         {
-            var bytes = WebGetFileById(id, out result);
-            return bytes;
+            return WebGetFileById(id, out result);
         }
 
         /// <summary>
@@ -615,10 +609,7 @@ namespace RenleNo.Library.CloudImplementations
                 result = AppOrCloudInitializationResult.InternalError;
                 return null;
             }
-            var children = GetFolderItemsById(folder.Id, folder, out result);
-            if (children == null)
-                return null;
-            return children;
+            return GetFolderItemsById(folder.Id, folder, out result);
         }
 
         #endregion
@@ -646,8 +637,7 @@ namespace RenleNo.Library.CloudImplementations
                 result = tokenResult.AppOrCloudInitializationResult;
                 return null;
             }
-            response = WebGetString(url, out result);
-            return response;
+            return WebGetString(url, out result);
         }
 
         private string WebGetJsonTokenSafe(string url, out AppOrCloudInitializationResult result)
@@ -664,8 +654,7 @@ namespace RenleNo.Library.CloudImplementations
                 result = tokenResult.AppOrCloudInitializationResult;
                 return null;
             }
-            response = WebGetString(url, out result);
-            return response;
+            return WebGetString(url, out result);
         }
 
         private string WebGetFolderItems(string folderId, out AppOrCloudInitializationResult result, int limit = 100,
@@ -684,13 +673,12 @@ namespace RenleNo.Library.CloudImplementations
                 result = tokenResult.AppOrCloudInitializationResult;
                 return null;
             }
-            response = WebGetString(url, out result);
-            return response;
+            return WebGetString(url, out result);
         }
 
         private byte[] WebGetFileById(string id, out AppOrCloudInitializationResult result)
         {
-            var url = "https://api.box.com/2.0/files/" + id + "/content";
+            var url = API_URL + "/files/" + id + "/content";
             var data = WebGet(url, out result);
             if (data != null)
                 return data;
@@ -703,13 +691,12 @@ namespace RenleNo.Library.CloudImplementations
                 result = tokenResult.AppOrCloudInitializationResult;
                 return null;
             }
-            data = WebGet(url, out result);
-            return data;
+            return WebGet(url, out result);
         }
 
         private string WebGetFileMetadataById(string id, out AppOrCloudInitializationResult result)
         {
-            var url = "https://api.box.com/2.0/files/" + id;
+            var url = API_URL + "/files/" + id;
             var response = WebGetString(url, out result);
             if (response != null)
                 return response;
@@ -722,8 +709,7 @@ namespace RenleNo.Library.CloudImplementations
                 result = tokenResult.AppOrCloudInitializationResult;
                 return null;
             }
-            response = WebGetString(url, out result);
-            return response;
+            return WebGetString(url, out result);
         }
 
         private void RefreshCloudSpaceInfo()
@@ -806,7 +792,7 @@ namespace RenleNo.Library.CloudImplementations
                 result = AppOrCloudInitializationResult.TokenIsCorrupted;
                 return null;
             }
-            return web.Post("https://api.box.com/2.0/folders/", data, out result, headers);
+            return web.Post(API_URL + "/folders/", data, out result, headers);
         }
 
         private string WebPostString(string data, out AppOrCloudInitializationResult result)
@@ -817,7 +803,7 @@ namespace RenleNo.Library.CloudImplementations
                 result = AppOrCloudInitializationResult.TokenIsCorrupted;
                 return null;
             }
-            return web.PostString("https://api.box.com/2.0/folders/", data, out result, headers);
+            return web.PostString(API_URL + "/folders/", data, out result, headers);
         }
 
         private void MultiPartPost(string fileId, IDictionary<string, object> data,

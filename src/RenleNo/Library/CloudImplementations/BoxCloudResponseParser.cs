@@ -12,29 +12,27 @@ namespace RenleNo.Library.CloudImplementations
             long id = long.Parse(item.id);
             // Id 0 is the root folder, which always gets a blank name whatever the reply holds.
             string name = (id == 0) ? "" : item.name;
-            long cloudDirSize = (RenleNo.Utils.Extensions.HasProperty(item, "size")) ? item.size : -1L;
+            long size = (RenleNo.Utils.Extensions.HasProperty(item, "size")) ? item.size : -1L;
 
             DateTime lastModified = GetModifiedAt(item) ?? DateTime.UtcNow;
 
             // Any type other than "file", including a missing one, yields a directory.
             if (item.type == "file")
-                return new CloudFile(id.ToString(), name, cloudDirSize, lastModified, parent);
-            return new CloudDirectory(id.ToString(), name, cloudDirSize, lastModified, parent);
+                return new CloudFile(id.ToString(), name, size, lastModified, parent);
+            return new CloudDirectory(id.ToString(), name, size, lastModified, parent);
         }
 
         public CloudFileSystemEntry ParseFileSystemEntry(CloudDirectoryEntry parent, BoxFileSystemEntryDTO item)
         {
             long id = long.Parse(item.Id);
             string name = (id == 0) ? "" : item.Name;
-            long? cloudFileSize = item.Size;
             // A missing size becomes -1, meaning unknown; zero stays a real size.
-            long cloudDirSize = cloudFileSize.HasValue ? cloudFileSize.GetValueOrDefault() : (-1);
-            DateTime? tmpDateNullable = item.ContentModifiedAt;
-            DateTime tmpDate = tmpDateNullable.HasValue ? tmpDateNullable.GetValueOrDefault() : DateTime.UtcNow;
+            long size = item.Size ?? -1;
+            DateTime lastModified = item.ContentModifiedAt ?? DateTime.UtcNow;
 
             if (item.Type == "file")
-                return new CloudFile(id.ToString(), name, cloudDirSize, tmpDate, parent);
-            return new CloudDirectory(id.ToString(), name, cloudDirSize, tmpDate, parent);
+                return new CloudFile(id.ToString(), name, size, lastModified, parent);
+            return new CloudDirectory(id.ToString(), name, size, lastModified, parent);
         }
 
         private static DateTime? GetModifiedAt(dynamic obj)

@@ -80,8 +80,7 @@ namespace RenleNo.Library.CloudImplementations
         {
             _logger.Log($"BoxFactory.GetToken: calling authorize...");
             // A new GUID is sent as the OAuth state on every sign-in attempt.
-            var key = Guid.NewGuid();
-            string state = key.ToString();  
+            string state = Guid.NewGuid().ToString();
             var url = oAuth.Authorize(AUTH_URL, tokenManager.TokenSettings.CallbackUrl, state, null); // callbackForm not used in both places
 
             _logger.Log($"BoxFactory.GetToken: call Authorize completed, calling WaitForAuthorization...");
@@ -140,11 +139,11 @@ namespace RenleNo.Library.CloudImplementations
             // afterwards.
             using (StreamReader sr = new StreamReader(tokenStream))
             {
-                var str = sr.ReadToEnd();
+                var tokenText = sr.ReadToEnd();
                 BoxToken token;
                 try
                 {
-                    token = JsonConvert.DeserializeObject<BoxToken>(str, new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error });
+                    token = JsonConvert.DeserializeObject<BoxToken>(tokenText, new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error });
                 }
                 catch (Exception e)
                 {
@@ -172,12 +171,12 @@ namespace RenleNo.Library.CloudImplementations
             
             _logger.Log($"BoxFactory.Create: creating BoxCloud...");
             // RefreshToken is passed in so BoxCloud can renew its own access token.
-            var cld = new CloudWrapper(new BoxCloud(web, new BoxCloudResponseParser(), token,tokenManager, 
+            var cloudWrapper = new CloudWrapper(new BoxCloud(web, new BoxCloudResponseParser(), token,tokenManager, 
                 RefreshToken,
                 _logger));
             _logger.Log($"BoxFactory.Create: done");
 
-            return cld;
+            return cloudWrapper;
         }
         #endregion
         #region Private methods
