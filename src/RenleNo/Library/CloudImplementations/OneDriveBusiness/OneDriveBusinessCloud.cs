@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 
-using CloudDirectoryEntry = RenleNo.Library.CloudDirectory;
 using RenleNo.Utils.IO;
 using Microsoft.SharePoint.Client;
 using Newtonsoft.Json;
@@ -55,8 +54,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
         protected Folder GetFolderForIdSP(ClientContext context, string folderId)
         {
             ClientObject clientObject = GetClientObjectForPredicateSP(context, f => (f is Folder && ((Folder)f).UniqueId.ToString() == folderId));
-            Folder folder = clientObject as Folder;
-            return folder;
+            return clientObject as Folder;
         }
 
         protected Folder GetFolderForPathSP(ClientContext context, string folderPath)
@@ -147,8 +145,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             {
                 return fileSP;
             }
-            Folder folder = GetFolderForPathSP(context, path);
-            return folder;
+            return GetFolderForPathSP(context, path);
         }
 
         protected ClientObject GetClientObjectForPathSP(ClientContext context, string path, bool ensureFolderExists = false)
@@ -350,7 +347,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             if (listSP == null)
             {
                 var info = new ListCreationInformation();
-                info.TemplateType = 101; 
+                info.TemplateType = (int)ListTemplateType.DocumentLibrary;
                 info.Title = DocumentsListTitle;
                 listSP = context.Web.Lists.Add(info);
                 listSP.Update();
@@ -392,21 +389,18 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
 
         protected string GetAppFolderRelativePath(string path)
         {
-            string trimmentAppPathBothEnds = path.StartsWith(AppRootPath) ? path : AppRootPath + path;
-            string trimmedRelativePath = trimmentAppPathBothEnds.TrimEnd('/');
-            return trimmedRelativePath;
+            string appRootedPath = path.StartsWith(AppRootPath) ? path : AppRootPath + path;
+            return appRootedPath.TrimEnd('/');
         }
 
         protected CloudDirectory ConvertSPFolderToCloudDirectory(Folder folderSP, CloudDirectoryEntry parent = null)
         {
-            CloudDirectory cloudFolder = new CloudDirectory(folderSP.UniqueId.ToString(), folderSP.Name, 0, folderSP.TimeLastModified, parent);
-            return cloudFolder;
+            return new CloudDirectory(folderSP.UniqueId.ToString(), folderSP.Name, 0, folderSP.TimeLastModified, parent);
         }
 
         protected CloudFile ConvertSPFileToCloudFile(Microsoft.SharePoint.Client.File fileSP, CloudDirectoryEntry parent = null)
         {
-            var cloudFile = new CloudFile(fileSP.UniqueId.ToString(), fileSP.Name, fileSP.Length, fileSP.TimeLastModified, parent);
-            return cloudFile;
+            return new CloudFile(fileSP.UniqueId.ToString(), fileSP.Name, fileSP.Length, fileSP.TimeLastModified, parent);
         }
 
         protected void UpdateCloudSpaceInfo()
@@ -432,8 +426,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                 {
                     return null;
                 }
-                CloudDirectory folder = ConvertSPFolderToCloudDirectory(folderSP, null);
-                return folder;
+                return ConvertSPFolderToCloudDirectory(folderSP, null);
             }
             catch (Exception ex)
             {
@@ -472,8 +465,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                 string parentPath = trimmedRelativePath.Substring(0, trimmedRelativePath.LastIndexOf('/'));
                 var folderSP = GetFolderForPathSP(_clientContext, parentPath, true);
                 var serverRelativeUrl = GetServerRelativeUrlForPath(trimmedRelativePath);
-                Stream stream = file;
-                Microsoft.SharePoint.Client.File.SaveBinaryDirect(_clientContext, serverRelativeUrl, stream, true);
+                Microsoft.SharePoint.Client.File.SaveBinaryDirect(_clientContext, serverRelativeUrl, file, true);
 
                 UpdateCloudSpaceInfo();
 
@@ -493,7 +485,6 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             if (ex is System.Net.WebException)
             {
                 var webEx = ex as System.Net.WebException;
-                var webResponse = webEx.Response;
                 if (webEx.Message.Contains("401") 
                     && webEx.Message.Contains("Unauthorized"))
                 {
@@ -510,9 +501,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
         {
             string currPath = GetAppFolderRelativePath(path);
             string microsoftAccount = string.Format("/personal/{0}_{1}_onmicrosoft_com", _accountOnMicrosoft.Replace('.', '_'), _companyOnMicrosoft);
-            string listTitle = "Documents";
-            string serverRelativeUrl = microsoftAccount + "/" + listTitle + currPath;
-            return serverRelativeUrl;
+            return microsoftAccount + "/" + DocumentsListTitle + currPath;
         }
 
         public Stream DownloadFile(string path, out RenleNo.Utils.AppOrCloudInitializationResult result)
@@ -524,7 +513,6 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                 result = RenleNo.Utils.AppOrCloudInitializationResult.Ok;
 
                 string trimmedRelativePath = GetAppFolderRelativePath(path);
-                string parentPath = trimmedRelativePath.Substring(0, trimmedRelativePath.LastIndexOf('/'));
                 var fileSP = GetFileForPathSP(_clientContext, trimmedRelativePath);
                 if (fileSP == null)
                 {
@@ -575,8 +563,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                     {
                         return null;
                     }
-                    var cloudFile = ConvertSPFileToCloudFile(fileSP);
-                    return cloudFile;
+                    return ConvertSPFileToCloudFile(fileSP);
                 }
 
                 var folderSP = clientObjectSP as Folder;
@@ -584,8 +571,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                 {
                     return null;
                 }
-                var cloudDirectory = ConvertSPFolderToCloudDirectory(folderSP);
-                return cloudDirectory;
+                return ConvertSPFolderToCloudDirectory(folderSP);
             }
             catch (Exception ex)
             {

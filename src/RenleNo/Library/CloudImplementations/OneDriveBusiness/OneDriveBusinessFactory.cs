@@ -67,18 +67,15 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
                 return new TokenAsStreamWrapper(tokenStream: null, appOrCloudInitializationResult: AppOrCloudInitializationResult.AuthenticationException);
             }
 
-            var sp = new OneDriveBusinessToken
+            var token = new OneDriveBusinessToken
                 {
                     LibraryURL = libraryUrl,
                     Username = username,
                     Password = password,
-                } as OneDriveBusinessToken;
+                };
 
-            sp.Username = username;
-            sp.Password = password;
-
-            var wrapper = new TokenAsStreamWrapper(sp.ToStream());
-            _currToken = sp;
+            var wrapper = new TokenAsStreamWrapper(token.ToStream());
+            _currToken = token;
 
             return wrapper;
         }
@@ -201,10 +198,10 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             var password = _currToken.Password;
 
             ClientContext clientContext;
-            string auhtenticationLibraryUrl;
+            string authenticationLibraryUrl;
             string accountName;
             string companyName;
-            var authenticated = AuthenticateCore(_currToken, _currTokenManager, out clientContext, out auhtenticationLibraryUrl, out username, out password, out accountName, out companyName);
+            var authenticated = AuthenticateCore(_currToken, _currTokenManager, out clientContext, out authenticationLibraryUrl, out username, out password, out accountName, out companyName);
             if (authenticated)
             {
                 oneDriveBusinessCloud.AccountOnMicrosoft = accountName;
@@ -233,17 +230,15 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
         /// <param name="username">Username</param>
         /// <param name="password">Password</param>
         /// <returns>An authenticated client context, or null on failure</returns>
-        public ClientContext AuthenitcateUsingUsernameAndPassword(string libraryUrl, string username, string password)
+        public ClientContext AuthenticateUsingUsernameAndPassword(string libraryUrl, string username, string password)
         {
             try
             {
-                var sp = AuthenticateSP(libraryUrl, username, password);
-
-                return sp;
+                return AuthenticateSP(libraryUrl, username, password);
             }
             catch (Exception ex)
             {
-                _logger.Log(string.Format("OneDriveBusinessFactory.AuthenitcateUsingUsernameAndPassword exception: {0}", ex));
+                _logger.Log(string.Format("OneDriveBusinessFactory.AuthenticateUsingUsernameAndPassword exception: {0}", ex));
                 return null;
             }
         }
@@ -252,9 +247,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
         {
             try
             {
-                var sp = AuthenticateSP(token.LibraryURL, token.Username, token.Password);
-
-                return sp;
+                return AuthenticateSP(token.LibraryURL, token.Username, token.Password);
             }
             catch (Exception ex)
             {
@@ -274,8 +267,7 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
             try
             {
                 LocalDriveSettings loginInfo = null;
-                ClientContext sp = null;
-                
+
                 ThreadManager.Instance.InvokeUI(() =>
                 {
                     loginInfo = _loginInput.ShowLoginInput();
@@ -290,11 +282,8 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
 
                 username = loginInfo.Login;
                 libraryUrl = loginInfo.Path;
-                var currDriveSecret = loginInfo.Password;
-                password = currDriveSecret;
-                sp = AuthenticateSP(libraryUrl, username, password);
-
-                return sp;
+                password = loginInfo.Password;
+                return AuthenticateSP(libraryUrl, username, password);
             }
             catch (Exception ex)
             {
@@ -306,11 +295,8 @@ namespace RenleNo.Library.CloudImplementations.OneDriveBusiness
         protected void ParseAccountAndCompanyNamesFromUsername(string username, out string accountName, out string companyName)
         {
             var regexMatch = Regex.Match(username, "^(.+)@(.+).onmicrosoft.com$");
-            var accountNameMatch = regexMatch.Groups[1].Value;
-            var companyNameMatch = regexMatch.Groups[2].Value;
-
-            accountName = accountNameMatch;
-            companyName = companyNameMatch;
+            accountName = regexMatch.Groups[1].Value;
+            companyName = regexMatch.Groups[2].Value;
         }
 
         protected ClientContext AuthenticateSP(string libraryUrl, string username, string password)
