@@ -53,8 +53,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
         /// </summary>
         protected OAuthToken GetOAuthToken()
         {
-            OAuthToken token = CitrixShareFileHelper.GetOAuthTokenFromTokenManager(_tokenManager);
-            return token;
+            return CitrixShareFileHelper.GetOAuthTokenFromTokenManager(_tokenManager);
         }
 
         /// <summary>
@@ -87,8 +86,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 if (entry == null)
                     return null;
 
-                var cloudFSEntry = ConvertSFItemToCloudDirectory(entry);
-                return cloudFSEntry;
+                return ConvertSFItemToCloudDirectory(entry);
             }
             catch (Exception ex)
             {
@@ -109,8 +107,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 var homeFolder = ExecuteQueryApiTokenExpirationSafe(() => _sfClient.Items.Get());
                 if (homeFolder == null)
                     return null;
-                var item = ExecuteQueryApiTokenExpirationSafe(() => _sfClient.Items.ByPath(homeFolder.url, path));
-                return item;
+                return ExecuteQueryApiTokenExpirationSafe(() => _sfClient.Items.ByPath(homeFolder.url, path));
             }
             catch (ODataException ex)
             {
@@ -178,16 +175,14 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
         /// </summary>
         protected CloudDirectory ConvertSFItemToCloudDirectory(Item item, CloudDirectoryEntry parentDir = null)
         {
-            CloudDirectory cloudFSEntry = new CloudDirectory(item.Id, item.Name, 0, item.ClientModifiedDate, parentDir);
-            return cloudFSEntry;
+            return new CloudDirectory(item.Id, item.Name, 0, item.ClientModifiedDate, parentDir);
         }
 
         protected CloudFile ConvertSFItemToCloudFile(Item item, CloudDirectoryEntry parentDir = null)
         {
             // FileSizeBytes.Value throws if the item has no size, so call this only for file
             // items.
-            CloudFile cloudFSEntry = new CloudFile(item.Id, item.Name, item.FileSizeBytes.Value, item.ClientModifiedDate, parentDir);
-            return cloudFSEntry;
+            return new CloudFile(item.Id, item.Name, item.FileSizeBytes.Value, item.ClientModifiedDate, parentDir);
         }
 
         /// <summary>
@@ -206,8 +201,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 result = AppOrCloudInitializationResult.Ok;
                 string pathRooted = GetPathAppRooted(path);
                 var sfFolder = EnsureFolderExistsCSF(pathRooted);
-                var cloudFSEntry = ConvertSFItemToCloudDirectory(sfFolder);
-                return cloudFSEntry;
+                return ConvertSFItemToCloudDirectory(sfFolder);
             }
             catch (Exception ex)
             {
@@ -229,7 +223,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
         /// </summary>
         protected Folder EnsureFolderExistsCSF(string pathRooted)
         {
-            var dirsTillTopOTCreation = new Stack<string>();
+            var dirsToCreate = new Stack<string>();
             var currentStepLookUpPath = pathRooted;
 
             Folder currentFoundItem = null;
@@ -247,7 +241,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 if (currentStepLookUpPath == "/")
                     throw new DirectoryNotFoundException(pathRooted);
                 var folderName = currentStepLookUpPath.Substring(currentStepLookUpPath.LastIndexOf('/') + 1);
-                dirsTillTopOTCreation.Push(folderName);
+                dirsToCreate.Push(folderName);
                 currentStepLookUpPath = currentStepLookUpPath.Substring(0, currentStepLookUpPath.LastIndexOf('/'));
                 // Once the path is exhausted the lookup uses "/", which resolves to the home
                 // folder itself.
@@ -255,9 +249,9 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                     currentStepLookUpPath = "/";
             }
 
-            while (dirsTillTopOTCreation.Count > 0)
+            while (dirsToCreate.Count > 0)
             {
-                var folderName = dirsTillTopOTCreation.Pop();
+                var folderName = dirsToCreate.Pop();
                 // Replace removes the doubled slash that appears when the base is "/".
                 var newPath = (currentStepLookUpPath + "/" + folderName).Replace("//", "/");
                 var creationFolder = new Folder();
@@ -322,7 +316,6 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 });
                 // Only the first response entry is used, so a single file per upload is assumed.
                 var firstResponse = uploadResponse.First();
-                string itemId = firstResponse.Id;
 
                 string itemPath = pathRooted;
                 itemPath = itemPath.Substring(0, itemPath.LastIndexOf('/'));
@@ -363,7 +356,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 if (item == null)
                     return null;
 
-                var dl = _sfClient.GetFileDownloader(item);
+                var downloader = _sfClient.GetFileDownloader(item);
 
                 // The content is downloaded in full into a temp-file stream before it is returned;
                 // the caller owns and disposes it.
@@ -373,7 +366,7 @@ namespace RenleNo.Library.CloudImplementations.CitrixShareFile
                 // data. A failed download closes and deletes the temp file.
                 try
                 {
-                    ExecuteActionApiTokenExpirationSafe(() => dl.DownloadTo(tempFile));
+                    ExecuteActionApiTokenExpirationSafe(() => downloader.DownloadTo(tempFile));
                 }
                 catch
                 {
