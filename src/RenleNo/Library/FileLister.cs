@@ -34,8 +34,7 @@ namespace RenleNo.Library
                 .Select(it => it.FullName)
                 .ToList();
             var files_in_folder = local_folders.SelectMany(GetLocalFiles).ToList();
-            var combined = local_files.Concat(files_in_folder).ToList();
-            return combined;
+            return local_files.Concat(files_in_folder).ToList();
         }
 
         public IEnumerable<FileEntryDetails> GetLocalFolders(string root)
@@ -148,10 +147,7 @@ namespace RenleNo.Library
 
         private static string GetFullPath(CloudFileSystemEntry entry)
         {
-            string full_name;
-            full_name = entry.GetFullName();
-            full_name = Extensions.IncludeLeadingSlash(full_name);
-            return full_name;
+            return entry.GetFullName().IncludeLeadingSlash();
         }
 
         #endregion

@@ -142,12 +142,12 @@ namespace RenleNo.Library.CloudImplementations
           var localPath = urlToLocalPath(url);
 
           var dir = Path.GetDirectoryName(localPath);
-          var file_path = Path.GetFileName(localPath);
+          var file_name = Path.GetFileName(localPath);
 
           // Creates any missing parent folders; it does nothing when they already exist.
           Directory.CreateDirectory(dir);
 
-          var full_path = dir + @"\" + file_path;
+          var full_path = dir + @"\" + file_name;
           // File.Create overwrites an existing file, so an upload replaces the earlier copy.
           using (var fs = File.Create(full_path))
           {
@@ -300,7 +300,7 @@ namespace RenleNo.Library.CloudImplementations
           subDir.Name,
           0L,
           null,
-          (CloudDirectoryEntry)parent);
+          parent);
 
         children.Add(folder);
         children.AddRange(GetChildren(folder));
